@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it adds nothing beyond MonoBehaviour.
+/// </summary>
+public class Entity : MonoBehaviour
+{
+}
