@@ -356,6 +356,12 @@ namespace UnityEngine
             return t;
         }
 
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.mParent) if (t == parent) return true;
+            return false;
+        }
+
         internal IEnumerable<Transform> Hierarchy()
         {
             yield return this;

@@ -198,6 +198,7 @@ namespace UnityEngine
             Resume(true);
             Invoke("Update");
             Resume(false);
+            GUI.drawn.Clear();
             Invoke("OnGUI");
 
             foreach (var d in sDestroyQueue.ToList())

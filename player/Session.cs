@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace GamePlayer
+{
+    /// <summary>
+    /// One run of the player: its settings, the registered scenes and prefabs, and the commands that
+    /// a player of the game gives (see README).
+    /// </summary>
+    public class Session
+    {
+        public Session(params string[] args)
+        {
+            var opt = new Dictionary<string, string>();
+            for (int i = 0; i < args.Length; i++)
+                if (args[i].StartsWith("--"))
+                    opt[args[i].Substring(2)] = i + 1 < args.Length && !args[i + 1].StartsWith("--") ? args[++i] : "true";
+            string Opt(string k, string d) { string v; return opt.TryGetValue(k, out v) ? v : d; }
+
+            Engine.Reset();
+            string root = FindRoot();
+            Application.dataPath = Path.Combine(root, "Assets");
+            Application.persistentDataPath = Path.GetFullPath(Opt("save", Path.Combine(root, "save")));
+            string platform = Opt("platform", "Editor");
+            Application.platform = platform == "Editor" ? RuntimePlatform.WindowsEditor : (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform);
+            Language.Current = (LanguageCode)Enum.Parse(typeof(LanguageCode), Opt("language", "EN"), true);
+            UnityEngine.Random.seed = int.Parse(Opt("seed", "1"));
+            SystemInfo.supportsGyroscope = opt.ContainsKey("gyro");
+            SystemInfo.supportsAccelerometer = opt.ContainsKey("accelerometer");
+            WebCamTexture.devices = opt.ContainsKey("webcam") ? new[] { new WebCamDevice { name = "Back Camera" } } : new WebCamDevice[0];
+
+            Prefabs.Register();
+            Engine.RegisterScene("Main Menu", MainMenuScene.Build);
+            Engine.RegisterScene("Loading", OtherScenes.Loading);
+            Engine.RegisterScene("Game", GameScene.Build);
+            Engine.RegisterScene("MoviePlayer_2D", () => OtherScenes.MovieTest("movie_2d.mp4"));
+            Engine.RegisterScene("MoviePlayer_3D", () => OtherScenes.MovieTest("movie_3d.mp4"));
+            Engine.LoadScene(Opt("scene", "Main Menu"));
+            Engine.Step();
+        }
+
+        static string FindRoot()
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
+                    if (Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources"))) return d.FullName;
+            throw new DirectoryNotFoundException("Assets/Resources not found above the current folder");
+        }
+
+        public bool Quit { get; private set; }
+
+        static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        /// <summary>Runs one command line; input commands let one frame (a tap two) run after them.</summary>
+        public void Execute(string line)
+        {
+            var a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0 || a[0].StartsWith("#")) return;
+            int frames = 1;
+            switch (a[0])
+            {
+                case "press":
+                    var menu = (Component)Engine.Objects.SelectMany(g => new Component[] { g.GetComponent<MenuMCP>(), g.GetComponent<GameMenuMCP>() }).FirstOrDefault(c => c);
+                    menu.gameObject.SendMessage("ButtonPress", a[1]);
+                    break;
+                case "send":
+                    Find(a[1]).SendMessage(a[2], a.Length > 3 ? a[3] : null);
+                    break;
+                case "tap":
+                    var target = Find(a[1]);
+                    var cam = Engine.Objects.Select(g => g.GetComponent<Camera>()).Where(c => c)
+                        .FirstOrDefault(c => target.transform.IsChildOf(c.transform)) ?? Camera.main;
+                    Click(cam.WorldToScreenPoint(target.transform.position));
+                    frames = 2;
+                    break;
+                case "click":
+                    Click(new Vector3(F(a[1]), F(a[2]), 0));
+                    frames = 2;
+                    break;
+                case "look":
+                    if (Application.isEditor)
+                    {
+                        Input.SetAxis("Mouse X", F(a[1]));
+                        Input.SetAxis("Mouse Y", F(a[2]));
+                    }
+                    else Input.gyro.attitude = Quaternion.Euler(F(a[2]), -F(a[1]), 0) * Input.gyro.attitude;
+                    break;
+                case "aim":
+                    var view = Camera.main.transform;
+                    view.rotation = Quaternion.LookRotation(Find(a[1]).transform.position - view.position);
+                    break;
+                case "hold": Input.Press(a[1]); break;
+                case "release": Input.Release(a[1]); break;
+                case "key": Input.Tap(a[1]); break;
+                case "shake": Input.Shake(new Vector3(4, 4, 0)); break;
+                case "tilt": Input.SetTilt(new Vector3(F(a[1]), F(a[2]), F(a[3]))); break;
+                case "gyro": Input.gyro.attitude = new Quaternion(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
+                case "app":
+                    Engine.ApplicationPause(a[1] == "pause");
+                    break;
+                case "wait":
+                    Engine.Run(F(a[1]));
+                    frames = 0;
+                    break;
+                case "screen":
+                    Engine.Output(Screen());
+                    frames = 0;
+                    break;
+                case "quit":
+                    PlayerPrefs.Save();
+                    Quit = true;
+                    return;
+                default:
+                    Engine.Output("unknown command: " + a[0]);
+                    return;
+            }
+            for (int i = 0; i < frames; i++) Engine.Step();
+        }
+
+        /// <summary>A touch on a phone, a mouse click in the Editor.</summary>
+        static void Click(Vector3 point)
+        {
+            if (Application.isEditor)
+            {
+                Input.mousePosition = point;
+                Input.Tap("mouse0");
+            }
+            else Input.AddTouch(point);
+        }
+
+        static GameObject Find(string name)
+        {
+            var go = Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy)
+                     ?? Engine.Objects.FirstOrDefault(g => PathOf(g) == name);
+            if (go == null) throw new ArgumentException("no active object named " + name);
+            return go;
+        }
+
+        static string PathOf(GameObject g)
+        {
+            return g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
+        }
+
+        /// <summary>What the screen would show: visible objects with their sprites, texts, animations and sounds.</summary>
+        public string Screen()
+        {
+            var lines = new List<string> { "== " + Application.loadedLevelName + " at " + Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s" };
+            var main = Camera.main;
+            if (main) lines.Add("view: forward " + main.transform.forward + " angles " + main.transform.eulerAngles);
+            foreach (var tex in GUI.drawn) lines.Add("overlay: " + tex.name + " alpha " + GUI.color.a.ToString("F2", CultureInfo.InvariantCulture));
+            foreach (var g in Engine.Objects.Where(g => g.activeInHierarchy))
+            {
+                var parts = new List<string>();
+                var r = g.GetComponent<Renderer>();
+                var sprite = g.GetComponent<tk2dBaseSprite>();
+                var text = g.GetComponent<tk2dTextMesh>();
+                var mesh = g.GetComponent<TextMesh>();
+                bool visible = r != null && r.enabled;
+                if (visible && sprite != null) parts.Add("sprite " + sprite.CurrentSpriteName + (sprite.color.a < 1 ? " alpha " + sprite.color.a.ToString("F2") : ""));
+                if (visible && text != null && text.Shown != "") parts.Add("text \"" + text.Shown + "\"");
+                if (mesh != null && !string.IsNullOrEmpty(mesh.text)) parts.Add("text \"" + mesh.text + "\"");
+                if (visible && r is LineRenderer) parts.Add("line of " + ((LineRenderer)r).positions.Length);
+                if (visible && sprite == null && text == null && !(r is LineRenderer)) parts.Add("mesh");
+                var light = g.GetComponent<Light>();
+                if (light != null && light.enabled) parts.Add("light");
+                var anim = g.GetComponent<Animation>();
+                if (anim != null && anim.enabled) parts.AddRange(anim.Playing.Select(p => "playing " + p));
+                var audio = g.GetComponent<AudioSource>();
+                if (audio != null && audio.isPlaying) parts.Add("sound " + (audio.lastOneShot != null && audio.lastOneShot != audio.clip ? audio.lastOneShot.name : audio.clip != null ? audio.clip.name : "?"));
+                var movie = g.GetComponent<MoviePlayer>();
+                if (movie != null && movie.IsPlaying) parts.Add("movie " + movie.Path);
+                var web = g.GetComponent<GUITexture>();
+                if (web != null && web.texture is WebCamTexture && ((WebCamTexture)web.texture).isPlaying) parts.Add("camera feed");
+                if (parts.Count > 0) lines.Add(PathOf(g) + ": " + string.Join(", ", parts));
+            }
+            return string.Join("\n", lines);
+        }
+    }
+}
