@@ -19,12 +19,8 @@ namespace GamePlayer
 
             var menus = Obj("GameMenuMCP");
             var mcp = menus.AddComponent<GameMenuMCP>();
-            var gameObject = Obj("Game");
-            var game = gameObject.AddComponent<Game>();
-            game.gameMenuController = menus;
-            game.gameMusic = Clip("GameMusic", 120f);
-            Audio(gameObject, game.gameMusic).loop = true;
 
+            Obj("GameData").AddComponent<GameData>();
             Obj("Scene Fader").AddComponent<SceneFader>().fadeTexture = Blank("FadeTexture");
             var feed = Obj("Camera Feed");
             var camFeed = feed.AddComponent<CameraFeed>();
@@ -49,7 +45,8 @@ namespace GamePlayer
             Audio(timer, Clip("TimerBeep", 0.5f));
             timer.AddComponent<GameTimer>();
             Obj("Score", hudRoot, 4, 3.5f).AddComponent<ScoreIndicator>().textObject = Text("Text", hudRoot.transform.Find("Score").gameObject, 0, 0, 0, 0);
-            Obj("Level", hudRoot, -4, 3.5f).AddComponent<LevelIndicator>().textObject = Text("Text", hudRoot.transform.Find("Level").gameObject, 0, 0, 0, 0);
+            var level = Obj("Level", hud.gameObject, -4, 3.5f, 1);
+            level.AddComponent<LevelIndicator>().textObject = Text("Text", level, 0, 0, 0, 0);
             var message = Obj("Game Over Message", hudRoot, 0, 1);
             message.AddComponent<MeshRenderer>();
             message.AddComponent<tk2dTextMesh>();
@@ -64,7 +61,7 @@ namespace GamePlayer
             pdi.damageIndicator = Sprite("Overlay", damage, 0, 0, 0, "Damage");
             pdi.damageIndicator.GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 0);
 
-            var beamBar = Sprite("Beam Energy", hudRoot, 4.5f, -3, 0, "NewPower10");
+            var beamBar = Sprite("Beam Energy", hud.gameObject, 4.5f, -3, 1, "NewPower10");
             beamBar.AddComponent<LassoPowerBar>();
             var blasterBar = Sprite("Blaster Energy", hudRoot, -4.5f, -3, 0, "NewPower10");
             blasterBar.AddComponent<LassoPowerBar>();
@@ -153,6 +150,13 @@ namespace GamePlayer
             mcp.attackHelpEffect = Engine.Prefab("Prefabs/AttackHelp");
             mcp.specialEffect = Engine.Prefab("Prefabs/SpecialEffect");
             mcp.gameInfoDisplay = Text("Game Info", hudRoot, 0, 2, 0, 0);
+
+            // Game starts last: its Start loads the level and emits what the others observe from theirs.
+            var gameObject = Obj("Game");
+            var game = gameObject.AddComponent<Game>();
+            game.gameMenuController = menus;
+            game.gameMusic = Clip("GameMusic", 120f);
+            Audio(gameObject, game.gameMusic).loop = true;
         }
 
         /// <summary>A post-game (or pause) menu: title and buttons given as code, text key pairs.</summary>

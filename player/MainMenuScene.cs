@@ -184,7 +184,7 @@ namespace GamePlayer
             cc.inactiveButton = Sprite("Inactive", coins, 0, 0, 0, "Hexagon Gray");
 
             var gallery = Obj("Wallpapers", menu, 0, -2, -1);
-            gallery.AddComponent<WallpaperController>().targets = Enumerable.Range(1, 5).Select(i =>
+            Obj("Wallpaper Controller").AddComponent<WallpaperController>().targets = Enumerable.Range(1, 5).Select(i =>
             {
                 var tile = Obj("Wallpaper " + i, gallery, -4 + (i - 1) * 1.5f, 0, 0);
                 tile.AddComponent<MeshRenderer>();

@@ -165,6 +165,7 @@ namespace GamePlayer
                 if (mesh != null && !string.IsNullOrEmpty(mesh.text)) parts.Add("text \"" + mesh.text + "\"");
                 if (visible && r is LineRenderer) parts.Add("line of " + ((LineRenderer)r).positions.Length);
                 if (visible && sprite == null && text == null && !(r is LineRenderer)) parts.Add("mesh");
+                if (g.GetComponent<Target>() != null) parts.Insert(0, "at " + g.transform.position);
                 var light = g.GetComponent<Light>();
                 if (light != null && light.enabled) parts.Add("light");
                 var anim = g.GetComponent<Animation>();

@@ -12,6 +12,8 @@ public class CameraFeed : MonoBehaviour
 	{
 		Debug.Log("CameraFeed.Start: Initializing");
 		
+		Dispatch.Observe("CameraStop", OnCameraStop);
+		
 		// OnCameraStart never reads its notification, so null is enough here.
 		OnCameraStart(null);
 	}
@@ -19,6 +21,7 @@ public class CameraFeed : MonoBehaviour
     void OnDestroy()
     {
 		Debug.Log("CameraFeed.OnDestroy: Cleaning up");
+		Dispatch.Remove("CameraStop", OnCameraStop);
         mTexture.Stop();
     }
 

@@ -73,6 +73,19 @@ public class CommunicatorMenu : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// Shows the row whose first column is the given key, the way ShowMenu() shows its row.
+	/// </summary>
+	IEnumerator ShowMenu(string key) {
+		for(int y = 0; y < messageGrid.GetUpperBound(1); y++) {
+			if(messageGrid[0, y] == key) {
+				index = y;
+				break;
+			}
+		}
+		return ShowMenu();
+	}
+	
 	IEnumerator HideMenu() {
 		if(hideAnimation != string.Empty) {
 			animation.Play(hideAnimation);

@@ -51,6 +51,11 @@ public class LaunchCountdown : MonoBehaviour
 	}
 	
 	
+	void Start()
+	{
+		InitializeCLock();
+	}
+	
 	void Update () 
 	{
 		string currentValue = GetTimeUntilLaunch();

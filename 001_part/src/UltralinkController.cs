@@ -146,7 +146,7 @@ public class UltralinkController : MonoBehaviour
             {
                 // Only an idle, fully hidden ultralink that isn't being captured may attack. The
                 // first match in list order is picked.
-                if (ul.CanAttack && ul.CurrentTarget == null && !ul.BeingCaptured && ul.FullyHidden)
+                if (ul.CanAttack && !ul.CurrentTarget && !ul.BeingCaptured && ul.FullyHidden)
                 {
                     ultralink = ul;
                     break;
