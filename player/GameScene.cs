@@ -44,7 +44,8 @@ namespace GamePlayer
             timer.AddComponent<MeshRenderer>();
             Audio(timer, Clip("TimerBeep", 0.5f));
             timer.AddComponent<GameTimer>();
-            Obj("Score", hudRoot, 4, 3.5f).AddComponent<ScoreIndicator>().textObject = Text("Text", hudRoot.transform.Find("Score").gameObject, 0, 0, 0, 0);
+            var score = Obj("Score", hud.gameObject, 4, 3.5f, 1);
+            score.AddComponent<ScoreIndicator>().textObject = Text("Text", score, 0, 0, 0, 0);
             var level = Obj("Level", hud.gameObject, -4, 3.5f, 1);
             level.AddComponent<LevelIndicator>().textObject = Text("Text", level, 0, 0, 0, 0);
             var message = Obj("Game Over Message", hudRoot, 0, 1);

@@ -138,7 +138,10 @@ namespace GamePlayer
 
         static GameObject ContainmentZone(out GameObject cameraIcon, out GameObject transport)
         {
+            // Created before its panel, so that its Start reads the strings before the panel hides.
+            var transportButton = Obj("Transport Button", null, 4, -2);
             var menu = Panel<MenuControllerContainmentZone>("Containment Zone", 0, 0);
+            transportButton.transform.parent = menu.transform;
             var zone = menu.GetComponent<MenuControllerContainmentZone>();
             zone.showThumbnails = "ShowThumbnails";
             zone.hideThumbnails = "HideThumbnails";
@@ -169,7 +172,6 @@ namespace GamePlayer
                 c.showDelay = i * 0.05f;
             }
 
-            var transportButton = Obj("Transport Button", menu, 4, -2);
             var t = transportButton.AddComponent<ButtonControllerUltralinkTransport>();
             t.activeButton = Obj("Active", transportButton);
             Text("Text", t.activeButton, 0, 0, 0, 0);
@@ -186,9 +188,9 @@ namespace GamePlayer
             var gallery = Obj("Wallpapers", menu, 0, -2, -1);
             Obj("Wallpaper Controller").AddComponent<WallpaperController>().targets = Enumerable.Range(1, 5).Select(i =>
             {
-                var tile = Obj("Wallpaper " + i, gallery, -4 + (i - 1) * 1.5f, 0, 0);
-                tile.AddComponent<MeshRenderer>();
-                tile.AddComponent<BoxCollider>();
+                var tile = Obj("Wallpaper " + i, gallery, -5 + (i - 1) * 2.5f, 0, 0);
+                tile.AddComponent<MeshRenderer>().meshSize = new Vector3(0.5f, 0.5f, 0.1f);
+                tile.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.1f);
                 tile.transform.localScale = new Vector3(4, 2, 1) * 0.25f;
                 return tile;
             }).ToArray();
@@ -212,10 +214,8 @@ namespace GamePlayer
 
         static GameObject Quiz(out GameObject questionsMenu, out GameObject question)
         {
-            var quiz = Panel<MenuController>("Upgrade Quiz", 0, 0);
-            KeyText("Title", quiz, 0, 4, "5.0.1");
-            Button("Button 5.0.1", quiz, 0, -4.5f, "1.0.1");
-            questionsMenu = Obj("Questions Menu", quiz);
+            // The inner panels come first, so that their Start hides them at load, before the quiz panel's.
+            questionsMenu = Obj("Questions Menu");
             questionsMenu.AddComponent<MenuControllerQuestionsMenu>();
             for (int q = 1; q <= 6; q++)
             {
@@ -231,7 +231,7 @@ namespace GamePlayer
                 b.correctObject = Sprite("Correct", root, 0.8f, 0.5f, -0.2f, "Hexagon Blue");
                 b.lockedObject = Sprite("Locked", root, 0, 0, -0.2f, "Hexagon Gray");
             }
-            var questionPanel = question = Panel<MenuControllerQuestion>("Question", 0, 0, quiz);
+            var questionPanel = question = Panel<MenuControllerQuestion>("Question", 0, 0);
             question.GetComponent<MenuControllerQuestion>().questions = Enumerable.Range(1, 6).Select(q =>
             {
                 var page = Obj("Question " + q, questionPanel);
@@ -241,6 +241,11 @@ namespace GamePlayer
                 Button("Button 5.0.7", page, 0, -2, "1.0.1");
                 return page;
             }).ToArray();
+            var quiz = Panel<MenuController>("Upgrade Quiz", 0, 0);
+            KeyText("Title", quiz, 0, 4, "5.0.1");
+            Button("Button 5.0.1", quiz, 0, -4.5f, "1.0.1");
+            questionsMenu.transform.parent = quiz.transform;
+            question.transform.parent = quiz.transform;
             return quiz;
         }
 

@@ -58,7 +58,7 @@ namespace GamePlayer
         /// <summary>Runs one command line; input commands let one frame (a tap two) run after them.</summary>
         public void Execute(string line)
         {
-            var a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var a = System.Text.RegularExpressions.Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
             if (a.Length == 0 || a[0].StartsWith("#")) return;
             int frames = 1;
             switch (a[0])
