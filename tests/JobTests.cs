@@ -19,6 +19,8 @@ public class JobTests
             Assert.Contains("Point Light: light", screen);
             Assert.Contains("Title: text \"Ultralink Invasion\"", screen);
             Assert.Equal("Voice_M1", p.Find("Communicator").GetComponent<AudioSource>().clip.name);
+            // The launch date (2.0.6) is read: the countdown shows the days left, not the placeholder's zeros.
+            Assert.Matches(@"^\d{2,} : \d\d : \d\d : \d\d $", p.Text("Launch Countdown/Timer"));
         }
     }
 
@@ -318,6 +320,36 @@ public class JobTests
             Assert.Contains("[OpenURL] http://127.0.0.1:8642/legal.html", p.Log);
             p.Do("wait 1");
             Assert.True(p.Find("Main Menu").activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheCouponIsDownloadedCachedAndFallsBackWhenTheHostIsDown()
+    {
+        using (var host = new CouponHost())
+        {
+            string save;
+            host.Start();
+            using (var p = new Play().Do("wait 2", "press 1.1.5", "wait 1"))
+            {
+                p.KeepSave = true;
+                save = p.Save;
+                var coupon = p.One<CouponController>();
+                Assert.Equal(32, coupon.renderer.material.mainTexture.width);
+                Assert.True(File.Exists(coupon.LocalFileName));
+                Assert.NotEqual(new System.DateTime(1900, 1, 1), coupon.LastRemoteTimestamp);
+                Assert.Equal(32, PlayerPrefs.GetInt("coupon_w"));
+                p.Do("press 4.3.2", "wait 1", "press 1.1.5", "wait 1");
+                Assert.Contains("CouponController.LoadTextureFromFile", p.Log);
+                Assert.DoesNotContain(p.Log, l => l.Contains("Coupon needs updates") && p.Log.IndexOf(l) > p.Log.LastIndexOf("ButtonPress!!"));
+            }
+            host.Stop();
+            using (var p = new Play("--save", save).Do("wait 2", "press 1.1.5", "wait 1"))
+            {
+                Assert.Equal("BackupCoupon", p.One<CouponController>().renderer.material.mainTexture.name);
+                Assert.Contains(p.Log, l => l.StartsWith("[Error] CouponController.DownloadRemoteTexture: Failed to download texture"));
+            }
+            Directory.Delete(save, true);
         }
     }
 
