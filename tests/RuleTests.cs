@@ -253,6 +253,55 @@ public class RuleTests
         }
     }
 
+    [Fact]
+    public void FromLevelEightEveryTargetGetsAnArrowAndTheClosestStandsOut()
+    {
+        using (var p = Play.Level(8))
+        {
+            p.Do("wait 3.5", "aim Ultralink(Clone)");
+            var arrows = p.Find("Arrows").transform;
+            Assert.Equal(Game.Level.MaxTargetCount, arrows.childCount);
+            var scales = arrows.Cast<Transform>().Select(a => a.Find("Arrow Graphics")).Where(g => g.GetComponent<Renderer>().enabled)
+                .Select(g => g.localScale.x).OrderBy(x => x).ToList();
+            Assert.Equal(Game.Level.MaxUltralinkCount, scales.Count);
+            Assert.Equal(1f, scales.Last());
+            Assert.Equal(0.5f, scales.First());
+        }
+    }
+
+    [Fact]
+    public void AChallengeLevelIsCompletedWhenTimeRunsOut()
+    {
+        using (var p = Play.Level(7))
+        {
+            GameData.CurrentLevelProgress = 6;
+            p.Do("wait 3.5");
+            Assert.Equal("Challenge!", p.Text("Start Challenge(Clone)/Text"));
+            p.Do("wait 61");
+            Assert.Equal(7, GameData.CurrentLevelProgress);
+            Assert.NotNull(p.Find("Level Complete(Clone)"));
+        }
+    }
+
+    [Fact]
+    public void TheGyroscopeAndTheAccelerometerTurnTheViewOnAPhone()
+    {
+        using (var p = Play.Level(1, "--platform", "Android", "--gyro"))
+        {
+            p.Do("wait 3.5");
+            var before = Camera.main.transform.forward;
+            p.Do("gyro 0 0.38 0 0.92", "wait 0.1");
+            Assert.True(Vector3.Angle(before, Camera.main.transform.forward) > 20);
+        }
+        using (var p = Play.Level(1, "--platform", "Android", "--accelerometer"))
+        {
+            p.Do("wait 3.5", "tilt 0 -1 0", "wait 0.5");
+            var before = Camera.main.transform.forward;
+            p.Do("tilt 0 -0.8 -0.5", "wait 0.5");
+            Assert.True(Vector3.Angle(before, Camera.main.transform.forward) > 10);
+        }
+    }
+
     /// <summary>The data the code loads: levels, behaviours, strings and the two navigation tables.</summary>
     [Fact]
     public void TheDataCoversEveryLevelTypeKeyAndMenuCase()
