@@ -56,16 +56,13 @@ namespace UnityEngine
                 if (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (!engineType && !f.IsPublic) continue;
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
                     f.SetValue(this, map(f.GetValue(source)));
                 }
             }
         }
     }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
 
     public class ScriptableObject : Object
     {
@@ -263,7 +260,6 @@ namespace UnityEngine
                 if (mParent != null) mParent.mChildren.Remove(this);
                 mParent = value;
                 if (mParent != null) mParent.mChildren.Add(this);
-                Engine.Reparented(gameObject);
                 position = pos;
                 rotation = rot;
                 Vector3 ps = mParent != null ? mParent.lossyScale : Vector3.one;

@@ -159,11 +159,6 @@ namespace UnityEngine
         public static GameObject Prefab(string path) { GameObject p; return sPrefabs.TryGetValue(path, out p) ? p : null; }
 
         internal static void Register(GameObject go) { sObjects.Add(go); }
-        internal static void Reparented(GameObject go)
-        {
-            bool asset = go.transform.parent != null && go.transform.parent.gameObject.mIsAsset;
-            if (asset && !go.mIsAsset) { go.mIsAsset = true; sObjects.Remove(go); }
-        }
 
         /// <summary>Unloads the scene and builds the named one; its objects wake at once.</summary>
         public static void LoadScene(string name)
