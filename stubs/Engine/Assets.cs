@@ -233,7 +233,6 @@ namespace UnityEngine
             Ensure();
             var all = sValues.ToDictionary(p => p.Key, p => (object)p.Value);
             foreach (var p in sChanged) all[p.Key] = p.Value;
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(all));
         }
     }

@@ -95,7 +95,13 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; }
         public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor; } }
         public static string dataPath { get; set; }
-        public static string persistentDataPath { get; set; }
+        static string sPersistentDataPath;
+        /// <summary>The folder exists, as on a device.</summary>
+        public static string persistentDataPath
+        {
+            get { return sPersistentDataPath; }
+            set { sPersistentDataPath = value; System.IO.Directory.CreateDirectory(value); }
+        }
         public static string loadedLevelName { get; internal set; }
 
         public static void LoadLevel(string name) { Engine.sPendingScene = new AsyncOperation { mScene = name, allowSceneActivation = true }; }
