@@ -302,6 +302,20 @@ public class RuleTests
         }
     }
 
+    [Fact]
+    public void ThePortugueseLayoutLiftsOnlyThePlatinumSpecialHeadline()
+    {
+        using (var p = new Play("--language", "PT").Do("wait 0.1"))
+        {
+            GameData.SetEarnedLevelForBadge(Badge.SPECIAL, BadgeLevel.PLATINUM);
+            p.Do("wait 2", "press 1.1.2", "wait 1.5", "press 4.1.3.RARE", "wait 1");
+            Assert.Equal(3f, p.Find("CloseUp Badges").transform.Find("Headline").position.y);
+            p.Do("press 4.1.6", "wait 1", "press 4.1.3.SPECIAL", "wait 1");
+            Assert.Equal(2.6f, p.Find("CloseUp Badges").transform.Find("Headline").position.y);
+            Assert.Equal("Badge_SPECIAL_PLATINUM", p.Find("CloseUp Badges").transform.Find("Badge").GetComponent<tk2dSprite>().CurrentSpriteName);
+        }
+    }
+
     /// <summary>The data the code loads: levels, behaviours, strings and the two navigation tables.</summary>
     [Fact]
     public void TheDataCoversEveryLevelTypeKeyAndMenuCase()
