@@ -47,7 +47,6 @@ namespace UnityEngine
     public class WWW : YieldInstruction
     {
         static readonly HttpClient sHttp = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
-        public string url { get; private set; }
         public byte[] bytes { get; private set; }
         public string error { get; private set; }
         public bool isDone { get; private set; }
@@ -55,7 +54,6 @@ namespace UnityEngine
         /// <summary>Fetches at once; a yield on it resumes the next frame.</summary>
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 if (url.StartsWith("file://")) bytes = File.ReadAllBytes(url.Substring(7));

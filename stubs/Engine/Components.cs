@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get; set; }
         public Material() { color = Color.white; mainTextureScale = new Vector2(1, 1); }
         public void SetFloat(string propertyName, float value) { mFloats[propertyName] = value; }
-        public float GetFloat(string propertyName) { float v; return mFloats.TryGetValue(propertyName, out v) ? v : 0; }
         internal Material Copy()
         {
             var m = new Material { mainTexture = mainTexture, color = color, mainTextureScale = mainTextureScale, mainTextureOffset = mainTextureOffset };
@@ -84,7 +83,7 @@ namespace UnityEngine
         public virtual int height { get; protected set; }
     }
 
-    public enum TextureFormat { ARGB32, RGB24 }
+    public enum TextureFormat { RGB24 }
 
     public class TextAsset : Object
     {

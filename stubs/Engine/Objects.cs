@@ -301,14 +301,6 @@ namespace UnityEngine
         }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                var m = Matrix4x4.Translate(mLocalPosition) * Matrix4x4.Rotate(mLocalRotation) * Matrix4x4.Scale(mLocalScale);
-                return mParent != null ? mParent.localToWorldMatrix * m : m;
-            }
-        }
         public Matrix4x4 worldToLocalMatrix
         {
             get
@@ -319,7 +311,6 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(Vector3 euler) { Rotate(euler.x, euler.y, euler.z, Space.Self); }
         public void Rotate(float x, float y, float z) { Rotate(x, y, z, Space.Self); }
         public void Rotate(float x, float y, float z, Space relativeTo)
         {

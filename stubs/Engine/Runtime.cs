@@ -77,7 +77,6 @@ namespace UnityEngine
     {
         internal string mScene;
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : allowSceneActivation ? 0f : 0.9f; } }
         public bool allowSceneActivation { get; set; }
     }
 

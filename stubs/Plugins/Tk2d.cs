@@ -31,7 +31,6 @@ public class tk2dBaseSprite : MonoBehaviour
         return id;
     }
     public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
-    public void SetSprite(string name) { spriteId = GetSpriteIdByName(name); }
 }
 
 public class tk2dSprite : tk2dBaseSprite { }
