@@ -17,7 +17,7 @@ public class JobTests
             Assert.Contains("Communicator/Message: text \"Welcome, agent\"", screen);
             Assert.Contains("Main Menu/Button 1.1.6/Text: text \"More\"", screen);
             Assert.Contains("Point Light: light", screen);
-            Assert.Contains("Title: text \"Ultralink Invasion\"", screen);
+            Assert.Contains("Title: text \"Welcome\"", screen);
             Assert.Equal("Voice_M1", p.Find("Communicator").GetComponent<AudioSource>().clip.name);
             // The launch date (2.0.6) is read: the countdown shows the days left, not the placeholder's zeros.
             Assert.Matches(@"^\d{2,} : \d\d : \d\d : \d\d $", p.Text("Launch Countdown/Timer"));
