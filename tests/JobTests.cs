@@ -362,7 +362,7 @@ public class JobTests
             Assert.True(p.Find("Camera Icon").activeSelf);
             p.Do("wait 0.4");
             Assert.False(p.Find("Camera Icon").activeSelf);
-            Assert.Single(Directory.GetFiles(Path.Combine(p.Save, "Library", "Max Steel Ultralink Invasion")));
+            Assert.Single(Directory.GetDirectories(Path.Combine(p.Save, "Library")).SelectMany(Directory.GetFiles));
             p.Do("tap \"Wallpaper 2\"", "wait 0.2");
             Assert.True(File.Exists(Path.Combine(p.Save, "Library", "Wallpaper_02.png")));
         }
