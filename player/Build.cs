@@ -27,6 +27,7 @@ namespace GamePlayer
             var a = go.AddComponent<Animation>();
             foreach (var s in sStates) a.AddState(s, 0.3f);
             foreach (var s in looping) a.AddState(s, 1f, true);
+            a["ShowButtonAnimation"].scale = Vector3.one;
             return a;
         }
 
@@ -81,11 +82,22 @@ namespace GamePlayer
             return go;
         }
 
-        /// <summary>An animated menu button (ButtonController) with a dynamic text label.</summary>
+        /// <summary>Makes the object's collider a button: a tap on it sends ButtonPress(code) to the scene's menu, or the message to the target.</summary>
+        public static SceneButton Carry(GameObject go, string code, GameObject target = null, string message = "ButtonPress")
+        {
+            var b = go.AddComponent<SceneButton>();
+            b.argument = code;
+            b.target = target;
+            b.message = message;
+            return b;
+        }
+
+        /// <summary>An animated menu button (ButtonController) with a dynamic text label; "Button CODE" carries CODE.</summary>
         public static GameObject Button(string name, GameObject parent, float x, float y, string key, float showDelay = 0)
         {
             var root = Obj(name, parent, x, y, 0);
             var button = Sprite("Button", root, 0, 0, 0, "button_up", true);
+            Carry(button, name.Substring("Button ".Length));
             var text = Obj("Text", root, 0, 0, -0.1f);
             text.AddComponent<MeshRenderer>();
             text.AddComponent<tk2dTextMesh>();
@@ -109,9 +121,9 @@ namespace GamePlayer
         public static Texture2D Blank(string name) { return new Texture2D(4, 4) { name = name }; }
 
         /// <summary>The communicator: portrait, voice and typed text from its table.</summary>
-        public static GameObject Communicator(GameObject parent)
+        public static GameObject Communicator(GameObject parent, float z = 0)
         {
-            var go = Obj("Communicator", parent, 0, 3.5f, 0);
+            var go = Obj("Communicator", parent, 0, 3.5f, z);
             var c = go.AddComponent<CommunicatorMenu>();
             Audio(go);
             Anim(go);

@@ -12,8 +12,9 @@ namespace GamePlayer
             rig.AddComponent<GAController>();
             var main = Camera("Main Camera", rig, 0, 0, 0, "MainCamera");
             var fpv = main.gameObject.AddComponent<FPV_GyroAccelScript>();
-            var hud = Camera("HUD Camera", null, 0, 0, 0);
-            var hudRoot = Obj("HUD", hud.gameObject, 0, 0, 1);
+            // The HUD camera looks at the world's origin from 8 units back, where its HUD plane lies.
+            var hud = Camera("HUD Camera", null, 0, 0, -8);
+            var hudRoot = Obj("HUD", hud.gameObject, 0, 0, 8);
             fpv.verticalArrow = Sprite("Vertical Arrow", hudRoot, 3, 0.5f, 0, "Arrow");
             fpv.horizontalArrow = Sprite("Horizontal Arrow", hudRoot, 0, -2.5f, 0, "Arrow");
 
@@ -31,7 +32,7 @@ namespace GamePlayer
             Obj("Debug Console", hudRoot, -4, 3).AddComponent<TextMesh>();
             hudRoot.transform.Find("Debug Console").gameObject.AddComponent<DebugConsole>();
 
-            var countdownText = Obj("Countdown", hud.gameObject, 0, 0, 2);
+            var countdownText = Obj("Countdown", hud.gameObject, 0, 0, 8);
             var countdown = countdownText.AddComponent<TextMesh>();
             Audio(countdownText, Clip("Tick", 0.2f));
             countdownText.AddComponent<MeshRenderer>();
@@ -44,9 +45,9 @@ namespace GamePlayer
             timer.AddComponent<MeshRenderer>();
             Audio(timer, Clip("TimerBeep", 0.5f));
             timer.AddComponent<GameTimer>();
-            var score = Obj("Score", hud.gameObject, 4, 3.5f, 1);
+            var score = Obj("Score", hud.gameObject, 4, 3.5f, 8);
             score.AddComponent<ScoreIndicator>().textObject = Text("Text", score, 0, 0, 0, 0);
-            var level = Obj("Level", hud.gameObject, -4, 3.5f, 1);
+            var level = Obj("Level", hud.gameObject, -4, 3.5f, 8);
             level.AddComponent<LevelIndicator>().textObject = Text("Text", level, 0, 0, 0, 0);
             var message = Obj("Game Over Message", hudRoot, 0, 1);
             message.AddComponent<MeshRenderer>();
@@ -62,7 +63,7 @@ namespace GamePlayer
             pdi.damageIndicator = Sprite("Overlay", damage, 0, 0, 0, "Damage");
             pdi.damageIndicator.GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 0);
 
-            var beamBar = Sprite("Beam Energy", hud.gameObject, 4.5f, -3, 1, "NewPower10");
+            var beamBar = Sprite("Beam Energy", hud.gameObject, 4.5f, -3, 8, "NewPower10");
             beamBar.AddComponent<LassoPowerBar>();
             var blasterBar = Sprite("Blaster Energy", hudRoot, -4.5f, -3, 0, "NewPower10");
             blasterBar.AddComponent<LassoPowerBar>();
@@ -100,6 +101,9 @@ namespace GamePlayer
             var leftInactive = Sprite("Left Fire Button Inactive", hudRoot, -5, -2, 0, "button_down");
             var pause = Sprite("Pause Button", hudRoot, 5, 3, 0, "button_up", true);
             foreach (var b in new[] { rightFire, leftFire, pause }) b.AddComponent<InactivateButtonOnPause>();
+            Carry(rightFire, null, player, "BeginFireTractorBeam").releaseMessage = "EndFireTractorBeam";
+            Carry(leftFire, null, player, "FireTurboBlaster");
+            Carry(pause, "3.0.1");
             weapons.leftFireButton = leftFire;
             weapons.leftFireButtonInactive = leftInactive;
             weapons.rightFireButton = rightFire;
@@ -130,7 +134,7 @@ namespace GamePlayer
             pc.TractorBeamEnergyPrefab = Engine.Prefab("Prefabs/PowerUpTractorBeamEnergy");
 
             mcp.csvFile = Table("Tables/GameMenuTable");
-            mcp.communicator = Communicator(hud.gameObject);
+            mcp.communicator = Communicator(hud.gameObject, 8);
             mcp.pauseMenu = PostGame("Pause Menu", hud.gameObject, "3.0.1", "3.0.2", "3.0.2", "3.0.3", "3.0.3", "3.0.4", "3.0.4");
             mcp.levelCompletedMenu = PostGame("Level Completed Menu", hud.gameObject, "3.2.0", "3.2.1", "3.2.1", "3.2.2", "3.0.3", "3.2.3", "3.0.4");
             mcp.levelFailedMenu = PostGame("Level Failed Menu", hud.gameObject, "3.3.0", "3.3.1", "3.2.1", "3.3.2", "3.0.3", "3.3.3", "3.0.4");
@@ -163,7 +167,7 @@ namespace GamePlayer
         /// <summary>A post-game (or pause) menu: title and buttons given as code, text key pairs.</summary>
         static GameObject PostGame(string name, GameObject parent, string titleKey, params string[] buttons)
         {
-            var go = Obj(name, parent, 0, 0, 1.5f);
+            var go = Obj(name, parent, 0, 0, 8);
             Audio(go);
             Anim(go);
             go.AddComponent<MenuControllerPostGame>().muzak = Clip(name + " Music", 4f);

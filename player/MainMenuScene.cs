@@ -114,14 +114,15 @@ namespace GamePlayer
                     var root = Obj("Level " + n, groups[g], -4.5f + (i % 5) * 2.25f, 2 - (i / 5) * 2);
                     var b = root.AddComponent<ButtonControlerLevel>();
                     b.buttonObject = Sprite("Hexagon", root, 0, 0, 0, "Hexagon Gray", true);
+                    Carry(b.buttonObject, "1.2." + n);
                     b.textObject = Obj("Number", root, 0, 0, -0.1f);
                     b.textObject.AddComponent<MeshRenderer>();
                     b.textObject.AddComponent<tk2dTextMesh>();
                     b.buttonLevel = n;
                     b.showDelay = i * 0.05f;
                 }
-                if (g < 3) Arrow("Right Arrow", groups[g], 6.5f);
-                if (g > 0) Arrow("Left Arrow", groups[g], -6.5f);
+                if (g < 3) Arrow("Right Arrow", groups[g], 6.5f, levels, "Right");
+                if (g > 0) Arrow("Left Arrow", groups[g], -6.5f, levels, "Left");
             }
             levels.AddComponent<MenuControllerLevels>().levelGroups = groups;
             Button("Button 1.2.0", menu, 0, -4.5f, "1.0.1");
@@ -130,10 +131,11 @@ namespace GamePlayer
             return menu;
         }
 
-        static void Arrow(string name, GameObject group, float x)
+        static void Arrow(string name, GameObject group, float x, GameObject levels, string message)
         {
             var root = Obj(name, group, x, 0);
             root.AddComponent<ButtonControlerArrow>().buttonObject = Sprite("Arrow", root, 0, 0, 0, "Arrow", true);
+            Carry(root.transform.Find("Arrow").gameObject, null, levels, message);
         }
 
         static GameObject ContainmentZone(out GameObject cameraIcon, out GameObject transport)
@@ -145,6 +147,9 @@ namespace GamePlayer
             var zone = menu.GetComponent<MenuControllerContainmentZone>();
             zone.showThumbnails = "ShowThumbnails";
             zone.hideThumbnails = "HideThumbnails";
+            // The thumbnails slide away while a close-up shows, and back.
+            menu.GetComponent<Animation>()["HideThumbnails"].position = new Vector3(0, 20, 0);
+            menu.GetComponent<Animation>()["ShowThumbnails"].position = Vector3.zero;
             KeyText("Title", menu, 0, 5, "4.0.1");
 
             var pages = Obj("SubPages", menu);
@@ -154,6 +159,7 @@ namespace GamePlayer
             {
                 var root = Obj("Ultralink " + i, sub.ultralinks, -5.25f + ((i - 1) % 8) * 1.5f, 2 - ((i - 1) / 8) * 2);
                 root.AddComponent<BoxCollider>();
+                Carry(root, "4.1.1." + i);
                 Anim(root);
                 var u = root.AddComponent<UltralinkButtonController>();
                 u.index = i;
@@ -167,13 +173,19 @@ namespace GamePlayer
             for (int i = 0; i < sBadges.Length; i++)
             {
                 var b = Sprite("Badge " + sBadges[i], sub.badges, -5 + i * 2, 1, 0, "Badge_" + sBadges[i] + "_NONE", true);
+                Carry(b, "4.1.3." + sBadges[i]);
                 var c = b.AddComponent<ButtonControllerBadge>();
                 c.badgeType = sBadges[i];
                 c.showDelay = i * 0.05f;
             }
 
+            Carry(Sprite("Badges Tab", sub.ultralinks, -6.5f, 3, 0, "button_up", true), null, pages, "SwitchToBadges");
+            Carry(Sprite("Ultralinks Tab", sub.badges, -6.5f, 3, 0, "button_up", true), null, pages, "SwitchToUltralinks");
+
             var t = transportButton.AddComponent<ButtonControllerUltralinkTransport>();
             t.activeButton = Obj("Active", transportButton);
+            t.activeButton.AddComponent<BoxCollider>();
+            Carry(t.activeButton, "4.2.0");
             Text("Text", t.activeButton, 0, 0, 0, 0);
             t.inactiveButton = Obj("Inactive", transportButton);
             Text("Text", t.inactiveButton, 0, 0, 0, 0);
@@ -196,7 +208,6 @@ namespace GamePlayer
             }).ToArray();
 
             Button("Button 4.1.7", menu, -4, -4, "4.0.6");
-            Button("Button 4.2.0", menu, 4, -4.5f, "4.0.6");
             Button("Button 4.0.1", menu, 0, -4.5f, "1.0.1");
 
             cameraIcon = Sprite("Camera Icon", null, 0, 0, -3, "Crosshair");
@@ -224,6 +235,7 @@ namespace GamePlayer
                 b.index = q;
                 b.showDelay = q * 0.05f;
                 b.buttonObject = Sprite("Button", root, 0, 0, 0, "button_up", true);
+                Carry(b.buttonObject, "5.0.2." + q);
                 b.textObject = Obj("Text", root, 0, 0, -0.1f);
                 b.textObject.AddComponent<MeshRenderer>();
                 b.textObject.AddComponent<tk2dTextMesh>();

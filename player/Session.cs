@@ -64,17 +64,22 @@ namespace GamePlayer
             switch (a[0])
             {
                 case "press":
-                    var menu = (Component)Engine.Objects.SelectMany(g => new Component[] { g.GetComponent<MenuMCP>(), g.GetComponent<GameMenuMCP>() }).FirstOrDefault(c => c);
-                    menu.gameObject.SendMessage("ButtonPress", a[1]);
+                    var button = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<SceneButton>())
+                        .FirstOrDefault(b => b && b.argument == a[1] && b.collider.enabled);
+                    if (button == null)
+                    {
+                        Engine.Output("press " + a[1] + ": no button with that code is shown and switched on");
+                        return;
+                    }
+                    Click(SceneButton.CameraOf(button.gameObject).WorldToScreenPoint(button.transform.position));
+                    frames = 2;
                     break;
                 case "send":
                     Find(a[1]).SendMessage(a[2], a.Length > 3 ? a[3] : null);
                     break;
                 case "tap":
                     var target = Find(a[1]);
-                    var cam = Engine.Objects.Select(g => g.GetComponent<Camera>()).Where(c => c)
-                        .FirstOrDefault(c => target.transform.IsChildOf(c.transform)) ?? Camera.main;
-                    Click(cam.WorldToScreenPoint(target.transform.position));
+                    Click(SceneButton.CameraOf(target).WorldToScreenPoint(target.transform.position));
                     frames = 2;
                     break;
                 case "click":

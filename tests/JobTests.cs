@@ -47,10 +47,11 @@ public class JobTests
             Assert.Equal("Hexagon Blue", p.Find("Level 1").transform.Find("Hexagon").GetComponent<tk2dSprite>().CurrentSpriteName);
             Assert.Equal("Hexagon Gray", p.Find("Level 2").transform.Find("Hexagon").GetComponent<tk2dSprite>().CurrentSpriteName);
             Assert.False(p.Find("Level 2").transform.Find("Hexagon").GetComponent<Collider>().enabled);
-            p.Do("send Levels Right", "wait 0.5");
+            p.Do("press 1.2.2", "tap \"Right Arrow\"", "wait 0.5");
+            Assert.Equal("Main Menu", Application.loadedLevelName);
             Assert.True(p.Find("Group 2").activeSelf);
             Assert.False(p.Find("Group 1").activeSelf);
-            p.Do("press 1.2.1", "wait 0.7");
+            p.Do("tap \"Left Arrow\"", "wait 0.5", "press 1.2.1", "wait 0.7");
             Assert.Equal("Loading", Application.loadedLevelName);
             Assert.Equal(1, Game.LevelToLoad);
             p.Do("wait 2");
@@ -299,7 +300,7 @@ public class JobTests
             p.Do("press 5.0.3.1.A", "wait 1");
             Assert.True(GameData.GetStatusForQuestion(0));
             Assert.True(p.Find("Correct 1").activeSelf);
-            p.Do("press 5.0.5", "wait 1", "press 5.0.2.2", "wait 1", "press 5.0.3.2.B", "wait 1");
+            p.Do("press 5.0.5", "wait 1.5", "press 5.0.2.2", "wait 1", "press 5.0.3.2.B", "wait 1");
             Assert.True(p.Find("Incorrect").activeSelf);
             Assert.False(GameData.GetStatusForQuestion(1));
         }
@@ -330,7 +331,7 @@ public class JobTests
         {
             string save;
             host.Start();
-            using (var p = new Play().Do("wait 2", "press 1.1.5", "wait 1"))
+            using (var p = new Play().Do("wait 2.5", "press 1.1.5", "wait 1"))
             {
                 p.KeepSave = true;
                 save = p.Save;
@@ -339,12 +340,12 @@ public class JobTests
                 Assert.True(File.Exists(coupon.LocalFileName));
                 Assert.NotEqual(new System.DateTime(1900, 1, 1), coupon.LastRemoteTimestamp);
                 Assert.Equal(32, PlayerPrefs.GetInt("coupon_w"));
-                p.Do("press 4.3.2", "wait 1", "press 1.1.5", "wait 1");
+                p.Do("press 4.3.2", "wait 1.5", "press 1.1.5", "wait 1");
                 Assert.Contains("CouponController.LoadTextureFromFile", p.Log);
                 Assert.DoesNotContain(p.Log, l => l.Contains("Coupon needs updates") && p.Log.IndexOf(l) > p.Log.LastIndexOf("ButtonPress!!"));
             }
             host.Stop();
-            using (var p = new Play("--save", save).Do("wait 2", "press 1.1.5", "wait 1"))
+            using (var p = new Play("--save", save).Do("wait 2.5", "press 1.1.5", "wait 1"))
             {
                 Assert.Equal("BackupCoupon", p.One<CouponController>().renderer.material.mainTexture.name);
                 Assert.Contains(p.Log, l => l.StartsWith("[Error] CouponController.DownloadRemoteTexture: Failed to download texture"));

@@ -219,13 +219,13 @@ public class RuleTests
             p.Do("wait 3.5");
             GameData.CurrentLevelProgress = 20;
             Play.SetField(menu, "levelCompleted", false);
-            p.Do("press 3.1.2", "wait 1");
+            p.Do("send GameMenuMCP ButtonPress 3.1.2", "wait 1");
             Assert.True(p.Find("Level Completed Menu").activeSelf);
             Assert.Equal("", p.Text("Communicator/Message"));
 
             p.Do("press 3.2.2", "wait 1");
             Play.SetField(menu, "levelCompleted", true);
-            p.Do("press 3.1.2", "wait 1");
+            p.Do("send GameMenuMCP ButtonPress 3.1.2", "wait 1");
             Assert.Equal("Message 8", p.Text("Communicator/Message"));
 
             p.Do("press 3.2.2", "wait 1");
@@ -233,7 +233,7 @@ public class RuleTests
             Play.SetField(menu, "levelCompleted", true);
             Play.SetField(menu, "timeCrunchBadge", true);
             Play.SetField(menu, "levelBadge", true);
-            p.Do("press 3.1.2", "wait 1");
+            p.Do("send GameMenuMCP ButtonPress 3.1.2", "wait 1");
             Assert.Equal("Message 25", p.Text("Communicator/Message"));
         }
         using (var p = Play.Level(2))
@@ -244,7 +244,7 @@ public class RuleTests
             for (int i = 0; i < 6; i++)
             {
                 Play.SetField(menu, "levelCompleted", false);
-                p.Do("press 3.1.2", "wait 1");
+                p.Do("send GameMenuMCP ButtonPress 3.1.2", "wait 1");
                 Assert.True(p.Find("Level Failed Menu").activeSelf);
                 seen.Add(p.Find("Communicator").activeSelf ? p.Text("Communicator/Message") : "none");
                 p.Do("press 3.3.2", "wait 1");
@@ -308,7 +308,7 @@ public class RuleTests
         using (var p = new Play("--language", "PT").Do("wait 0.1"))
         {
             GameData.SetEarnedLevelForBadge(Badge.SPECIAL, BadgeLevel.PLATINUM);
-            p.Do("wait 2", "press 1.1.2", "wait 1.5", "press 4.1.3.RARE", "wait 1");
+            p.Do("wait 2", "press 1.1.2", "wait 1.5", "tap \"Badges Tab\"", "wait 1", "press 4.1.3.RARE", "wait 1");
             Assert.Equal(3f, p.Find("CloseUp Badges").transform.Find("Headline").position.y);
             p.Do("press 4.1.6", "wait 1", "press 4.1.3.SPECIAL", "wait 1");
             Assert.Equal(2.6f, p.Find("CloseUp Badges").transform.Find("Headline").position.y);

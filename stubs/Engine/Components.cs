@@ -153,6 +153,8 @@ namespace UnityEngine
         public float length = 0.5f;
         public float speed = 1f;
         public bool loop;
+        /// <summary>The local scale and position the clip leaves its object at, when it animates them.</summary>
+        public Vector3? scale, position;
         internal float mTime;
         internal bool mPlaying;
         internal float mClock;
@@ -190,6 +192,8 @@ namespace UnityEngine
             s.mTime = s.speed < 0 ? s.length : 0;
             s.mPlaying = true;
             s.mClock = Time.time;
+            if (s.scale.HasValue) transform.localScale = s.scale.Value;
+            if (s.position.HasValue) transform.localPosition = s.position.Value;
             return true;
         }
         public void CrossFade(string name) { CrossFade(name, 0.3f); }
@@ -205,7 +209,7 @@ namespace UnityEngine
         internal override void CopyFrom(Object source, Func<object, object> map)
         {
             mStates = ((Animation)source).mStates.Values.ToDictionary(s => s.name,
-                s => new AnimationState { name = s.name, length = s.length, speed = s.speed, loop = s.loop, mHolder = this });
+                s => new AnimationState { name = s.name, length = s.length, speed = s.speed, loop = s.loop, scale = s.scale, position = s.position, mHolder = this });
         }
     }
 

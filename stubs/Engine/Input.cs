@@ -69,10 +69,12 @@ namespace UnityEngine
         /// <summary>Held for this frame only.</summary>
         public static void Tap(string button) { Press(button); sReleaseAtEndOfFrame.Add(button); }
         public static void SetAxis(string axis, float value) { sAxes[axis] = value; }
-        /// <summary>A finger touches down at the point this frame and lifts the next.</summary>
+        /// <summary>A finger touches down at the point this frame and lifts the next; it is also mouse button 0 at that point.</summary>
         public static void AddTouch(Vector2 position)
         {
             sTouches.Add(new Touch { fingerId = sNextFinger++, position = position, phase = TouchPhase.Began });
+            mousePosition = position;
+            Tap("mouse0");
         }
         public static void SetTilt(Vector3 acceleration) { sTilt = acceleration; }
         public static void Shake(Vector3 impulse) { sShake = impulse; }

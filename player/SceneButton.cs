@@ -1,0 +1,57 @@
+using System.Linq;
+using UnityEngine;
+
+namespace GamePlayer
+{
+    /// <summary>
+    /// The scene's button (the 2D toolkit button that the game's files do not hold): a touch or click that
+    /// hits its enabled collider, with nothing closer, sends its message to its target. With no target, the
+    /// message goes to the scene's MenuMCP or GameMenuMCP.
+    /// </summary>
+    public class SceneButton : MonoBehaviour
+    {
+        public GameObject target;
+        public string message = "ButtonPress";
+        public string argument;
+        /// <summary>Sent when the finger or mouse button that pressed it comes up.</summary>
+        public string releaseMessage;
+        bool mDown;
+
+        /// <summary>The camera that draws an object: its nearest camera above it, else the main camera.</summary>
+        public static Camera CameraOf(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.GetComponent<Camera>()) return t.GetComponent<Camera>();
+            return Camera.main;
+        }
+
+        public GameObject Target
+        {
+            get
+            {
+                return target ?? Engine.Objects.FirstOrDefault(g => g.GetComponent<MenuMCP>() || g.GetComponent<GameMenuMCP>());
+            }
+        }
+
+        void Update()
+        {
+            if (Input.GetMouseButtonDown(0) && Hit())
+            {
+                mDown = true;
+                Target.SendMessage(message, argument);
+            }
+            else if (mDown && !Input.GetMouseButton(0))
+            {
+                mDown = false;
+                if (releaseMessage != null) Target.SendMessage(releaseMessage);
+            }
+        }
+
+        bool Hit()
+        {
+            var ray = CameraOf(gameObject).ScreenPointToRay(Input.mousePosition);
+            RaycastHit hit;
+            return collider.enabled && collider.Raycast(ray, out hit, 1e8f) && !Physics.Raycast(ray, hit.distance - 0.01f);
+        }
+    }
+}
