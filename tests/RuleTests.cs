@@ -303,6 +303,29 @@ public class RuleTests
     }
 
     [Fact]
+    public void APressReachesOnlyAButtonTheGameShowsAndHasSwitchedOn()
+    {
+        using (var p = new Play().Do("wait 2", "press 1.1.1", "wait 1.5", "press 1.2.5"))
+        {
+            Assert.Contains("press 1.2.5: no button with that code is shown and switched on", p.Log);
+            Assert.Equal(0, Game.LevelToLoad);
+            p.Do("press 1.2.0", "wait 2", "press 1.1.2", "wait 1.5", "press 4.2.0");
+            Assert.Equal(BadgeLevel.NONE, GameData.GetEarnedLevelForBadge(Badge.TRANSPORT));
+            Assert.True(p.Find("Containment Zone").activeSelf);
+        }
+        using (var p = Play.Level(1, "--platform", "Android"))
+        {
+            p.Do("wait 5", "press 3.2.1", "press 3.3.1");
+            Assert.Equal(2, p.Log.Count(l => l.StartsWith("press 3.")));
+            p.Do("tap \"Pause Button\"", "wait 1");
+            Assert.True(Game.Paused);
+            p.Do("tap \"Pause Button\"", "press 3.0.2", "wait 1");
+            Assert.False(Game.Paused);
+            Assert.Equal(1, Game.Level.ID);
+        }
+    }
+
+    [Fact]
     public void ThePortugueseLayoutLiftsOnlyThePlatinumSpecialHeadline()
     {
         using (var p = new Play("--language", "PT").Do("wait 0.1"))
