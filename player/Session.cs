@@ -92,11 +92,17 @@ namespace GamePlayer
                         Input.SetAxis("Mouse X", F(a[1]));
                         Input.SetAxis("Mouse Y", F(a[2]));
                     }
-                    else Input.gyro.attitude = Quaternion.Euler(F(a[2]), -F(a[1]), 0) * Input.gyro.attitude;
+                    else if (SystemInfo.supportsGyroscope)
+                        Input.gyro.attitude = Quaternion.Inverse(sGyroToView) * Quaternion.AngleAxis(F(a[1]), Vector3.up) * sGyroToView
+                            * Input.gyro.attitude * sFlipZ * Quaternion.AngleAxis(F(a[2]), Vector3.right) * Quaternion.Inverse(sFlipZ);
+                    else Input.SetTilt(Quaternion.AngleAxis(F(a[2]), Vector3.right) * Input.acceleration);
                     break;
                 case "aim":
                     var view = Camera.main.transform;
-                    view.rotation = Quaternion.LookRotation(Find(a[1]).transform.position - view.position);
+                    var look = Quaternion.LookRotation(Find(a[1]).transform.position - view.position);
+                    var sensors = view.GetComponent<FPV_GyroAccelScript>();
+                    if (Application.isEditor || sensors == null) view.rotation = look;
+                    else AimDevice(sensors, look);
                     break;
                 case "hold": Input.Press(a[1]); break;
                 case "release": Input.Release(a[1]); break;
@@ -125,6 +131,36 @@ namespace GamePlayer
             }
             for (int i = 0; i < frames; i++) Engine.Step();
         }
+
+        // How FPV_GyroAccelScript turns the gyroscope's attitude into the view: sGyroToView * attitude * sFlipZ.
+        static readonly Quaternion sGyroToView = new Quaternion(0.5f, 0.5f, -0.5f, 0.5f), sFlipZ = new Quaternion(0, 0, 1, 0);
+
+        /// <summary>
+        /// Holds the device so that the game's sensor script looks along the rotation: the gyroscope's attitude, or
+        /// without a gyroscope the tilt (which sets only the pitch), corrected for the script's pitch bend.
+        /// </summary>
+        static void AimDevice(FPV_GyroAccelScript sensors, Quaternion look)
+        {
+            var view = look;
+            float pitch = Pitch(look);
+            for (int i = 0; i < 20; i++)
+            {
+                if (SystemInfo.supportsGyroscope)
+                {
+                    Input.gyro.attitude = Quaternion.Inverse(Quaternion.AngleAxis(sensors.yawOffset, Vector3.up) * sGyroToView) * view * Quaternion.Inverse(sFlipZ);
+                    view = Unit(view * Quaternion.Inverse(sensors.ReadGyroscopeRotation()) * look);
+                }
+                else
+                {
+                    Input.SetTilt(Quaternion.AngleAxis(pitch, Vector3.right) * Vector3.down);
+                    pitch += Pitch(look) - Pitch(sensors.ReadAccelerometerRotation());
+                }
+            }
+        }
+
+        static Quaternion Unit(Quaternion q) { float m = (float)Math.Sqrt(Quaternion.Dot(q, q)); return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m); }
+
+        static float Pitch(Quaternion q) { return -(float)Math.Asin(Mathf.Clamp((q * Vector3.forward).y, -1, 1)) * Mathf.Rad2Deg; }
 
         /// <summary>A touch on a phone, a mouse click in the Editor.</summary>
         static void Click(Vector3 point)

@@ -411,7 +411,7 @@ public class JobTests
     [Fact]
     public void TheMovieTestScreenPlaysStopsAndSwitchesDemos()
     {
-        using (var p = new Play("--scene", "MoviePlayer_2D"))
+        using (var p = new Play("--scene", "MoviePlayer_2D", "--platform", "Android"))
         {
             p.Do("click 50 748");
             Assert.Contains("movie movie_2d.mp4", p.Screen);

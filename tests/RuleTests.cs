@@ -292,6 +292,13 @@ public class RuleTests
             var before = Camera.main.transform.forward;
             p.Do("gyro 0 0.38 0 0.92", "wait 0.1");
             Assert.True(Vector3.Angle(before, Camera.main.transform.forward) > 20);
+            p.Do("aim Ultralink(Clone)", "wait 0.1");
+            var angles = Camera.main.transform.eulerAngles;
+            p.Do("look 30 0", "wait 0.1");
+            Assert.Equal(30, Mathf.DeltaAngle(angles.y, Camera.main.transform.eulerAngles.y), 1);
+            Assert.Equal(0, Mathf.DeltaAngle(angles.z, Camera.main.transform.eulerAngles.z), 1);
+            p.Do("aim Ultralink(Clone)", "hold Fire1", "wait 3");
+            Assert.Equal(1, Game.Session.UltralinksCaptured);
         }
         using (var p = Play.Level(1, "--platform", "Android", "--accelerometer"))
         {
@@ -299,6 +306,9 @@ public class RuleTests
             var before = Camera.main.transform.forward;
             p.Do("tilt 0 -0.8 -0.5", "wait 0.5");
             Assert.True(Vector3.Angle(before, Camera.main.transform.forward) > 10);
+            float pitch = Camera.main.transform.eulerAngles.x;
+            p.Do("look 0 10", "wait 1");
+            Assert.True(Mathf.DeltaAngle(pitch, Camera.main.transform.eulerAngles.x) > 5);
         }
     }
 
