@@ -28,7 +28,6 @@ namespace GamePlayer
             camFeed.output = feed.AddComponent<GUITexture>();
             camFeed.material = new Material();
             Obj("Shake Detector").AddComponent<DeviceShakeDetector>();
-            Obj("Feature Unlocker").AddComponent<GameFeatureUnlocker>();
             Obj("Debug Console", hudRoot, -4, 3).AddComponent<TextMesh>();
             hudRoot.transform.Find("Debug Console").gameObject.AddComponent<DebugConsole>();
 
@@ -128,6 +127,8 @@ namespace GamePlayer
             var uc = ultralinks.AddComponent<UltralinkController>();
             uc.ultralinkCapturedSound = Clip("UltralinkCaptured", 1f);
             uc.attackingUltralinkPrefab = Engine.Prefab("Prefabs/UltralinkAttacker");
+            // After the Ultralink Controller, so that the badge thresholds count the capture it has just recorded.
+            Obj("Feature Unlocker").AddComponent<GameFeatureUnlocker>();
             var pc = Obj("PowerUp Controller").AddComponent<PowerUpController>();
             pc.TimeExtensionPrefab = Engine.Prefab("Prefabs/PowerUpTimeExtension");
             pc.TurboBlasterAmmoPrefab = Engine.Prefab("Prefabs/PowerUpTurboBlasterAmmo");
@@ -154,7 +155,7 @@ namespace GamePlayer
             mcp.batteryEffect = Engine.Prefab("Prefabs/BatteryEffect");
             mcp.attackHelpEffect = Engine.Prefab("Prefabs/AttackHelp");
             mcp.specialEffect = Engine.Prefab("Prefabs/SpecialEffect");
-            mcp.gameInfoDisplay = Text("Game Info", hudRoot, 0, 2, 0, 0);
+            mcp.gameInfoDisplay = Text("Game Info", hud.gameObject, 0, 2, 8, 0);
 
             // Game starts last: its Start loads the level and emits what the others observe from theirs.
             var gameObject = Obj("Game");

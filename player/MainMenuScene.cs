@@ -79,7 +79,7 @@ namespace GamePlayer
             {
                 var page = Obj("Correct " + q, mcp.correctAnswer);
                 KeyText("Text", page, 0, 2, "5.0.4");
-                Button("Button 5.0.4." + q, page, 0, 0, "5.0.4.R" + q);
+                Button("Button 5.0.4." + q, page, 0, 0, "5.0.4." + q);
                 Button("Button 5.0.5", page, 0, -2, "1.0.1");
                 return page;
             }).ToArray();
@@ -126,8 +126,6 @@ namespace GamePlayer
             }
             levels.AddComponent<MenuControllerLevels>().levelGroups = groups;
             Button("Button 1.2.0", menu, 0, -4.5f, "1.0.1");
-            var demo = Obj("Turbo Blaster Demo", menu);
-            demo.AddComponent<TurboBlasterDemo>().prefab = Engine.Prefab("Prefabs/TurboBlasterShot");
             return menu;
         }
 
@@ -196,6 +194,8 @@ namespace GamePlayer
             var cc = coins.AddComponent<ButtonControllerCoins>();
             cc.activeButton = Sprite("Active", coins, 0, 0, 0, "Hexagon Blue");
             cc.inactiveButton = Sprite("Inactive", coins, 0, 0, 0, "Hexagon Gray");
+            cc.activeButton.SetActive(false);
+            cc.inactiveButton.SetActive(false);
 
             var gallery = Obj("Wallpapers", menu, 0, -2, -1);
             Obj("Wallpaper Controller").AddComponent<WallpaperController>().targets = Enumerable.Range(1, 5).Select(i =>
@@ -207,7 +207,7 @@ namespace GamePlayer
                 return tile;
             }).ToArray();
 
-            Button("Button 4.1.7", menu, -4, -4, "4.0.6");
+            Button("Button 4.1.7", menu, -4, -4, "4.1.7");
             Button("Button 4.0.1", menu, 0, -4.5f, "1.0.1");
 
             cameraIcon = Sprite("Camera Icon", null, 0, 0, -3, "Crosshair");

@@ -17,6 +17,7 @@ namespace GamePlayer
         {
             Camera("Main Camera", null, 0, 0, -10, "MainCamera");
             Obj("Movie Test").AddComponent<Test>();
+            Obj("Turbo Blaster Demo").AddComponent<TurboBlasterDemo>().prefab = Engine.Prefab("Prefabs/TurboBlasterShot");
             var movie = Obj("Movie", null, 0, 0, 0);
             movie.tag = "Movie";
             movie.AddComponent<MeshRenderer>();

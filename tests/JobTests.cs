@@ -128,15 +128,21 @@ public class JobTests
     {
         using (var p = Play.Level(1))
         {
+            GameData.SetCaptureCountForUltralinkType(UltralinkType.Edge, 4);
             p.Do("wait 3.5", "aim Ultralink(Clone)", "hold Fire1", "wait 2.5", "release Fire1");
             Assert.Equal(1, Game.Session.UltralinksCaptured);
-            Assert.Equal(1, GameData.GetCaptureCountForUltralinkType(UltralinkType.Edge));
+            Assert.Equal(5, GameData.GetCaptureCountForUltralinkType(UltralinkType.Edge));
+            // The fifth capture counts for the collector badge at once.
+            Assert.Equal(BadgeLevel.BRONZE, GameData.GetEarnedLevelForBadge(Badge.ULTRALINK));
             Assert.Equal("1/2", p.Text("Score/Text"));
             Assert.Contains("captured", p.Text("Game Info"));
-            p.Do("wait 1", "aim Ultralink(Clone)", "hold Fire1", "wait 2.5");
+            p.Do("wait 1", "aim Ultralink(Clone)", "hold Fire1", "wait 2.5", "release Fire1");
             Assert.False(Game.Running);
             Assert.Equal(1, GameData.CurrentLevelProgress);
             Assert.Contains("MSP_GameCurrentLevelProgress\":1", File.ReadAllText(Path.Combine(p.Save, "PlayerPrefs.json")));
+            p.Do("wait 4", "press 3.2.1", "wait 4");
+            Assert.Equal(2, Game.Level.ID);
+            Assert.Equal("", p.Text("Game Info"));
         }
     }
 
@@ -275,6 +281,8 @@ public class JobTests
             GameData.SetCaptureCountForUltralinkType(UltralinkType.Edge, 20);
             p.Do("wait 2", "press 1.1.2", "wait 1.5");
             Assert.Equal("Transport ready", p.Text("Transport Button/Active/Text"));
+            Assert.False(p.Find("Coins Button").transform.Find("Active").gameObject.activeSelf);
+            Assert.True(p.Find("Coins Button").transform.Find("Inactive").gameObject.activeSelf);
             p.Do("press 4.2.0", "wait 1");
             Assert.Equal(BadgeLevel.BRONZE, GameData.GetEarnedLevelForBadge(Badge.TRANSPORT));
             Assert.Equal(20, GameData.UltralinkTransportCount);
@@ -282,8 +290,8 @@ public class JobTests
             p.Do("wait 4");
             Assert.True(p.Find("Containment Zone").activeSelf);
             Assert.False(p.Find("Transport").activeSelf);
-            p.Do("send \"Coins Button\" ActivateCoins");
             Assert.True(p.Find("Coins Button").transform.Find("Active").gameObject.activeSelf);
+            Assert.False(p.Find("Coins Button").transform.Find("Inactive").gameObject.activeSelf);
         }
     }
 
@@ -417,14 +425,13 @@ public class JobTests
             Assert.Contains("movie movie_2d.mp4", p.Screen);
             p.Do("wait 3.1");
             Assert.Contains("movie_2d.mp4 has finished ", p.Log);
-            p.Do("click 150 10", "wait 0.1");
-            Assert.Equal("MoviePlayer_3D", Application.loadedLevelName);
-        }
-        using (var p = new Play().Do("wait 2", "press 1.1.1", "wait 1"))
-        {
+            // The turbo blaster demo beside it keeps firing as long as the scene runs.
+            p.Do("wait 8");
             var shots = p.All<TurboBlasterPrefab>();
             Assert.InRange(shots.Count, 1, 2);
             Assert.Equal(Camera.main.transform, shots[0].transform.parent);
+            p.Do("click 150 10", "wait 0.1");
+            Assert.Equal("MoviePlayer_3D", Application.loadedLevelName);
         }
     }
 

@@ -20,7 +20,7 @@ public class ButtonControllerCoins : MonoBehaviour {
 	/// Exactly one of the two children stays active. Any earned TRANSPORT tier enables coins, and
 	/// NONE shows only the inactive version.
 	/// </summary>
-	void ActivateCoins(){
+	void ShowButton(){
 		Debug.Log("Visible");
 		BadgeLevel level = GameData.GetEarnedLevelForBadge(Badge.TRANSPORT);
 		
