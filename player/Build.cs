@@ -7,6 +7,16 @@ namespace GamePlayer
     static class Build
     {
         public const int TargetLayer = 8;
+        /// <summary>The layer that only the Game scene's HUD camera draws.</summary>
+        public const int HudLayer = 9;
+
+        /// <summary>Puts the object and everything under it on the HUD layer.</summary>
+        public static GameObject Overlay(GameObject go)
+        {
+            go.layer = HudLayer;
+            foreach (Transform child in go.transform) Overlay(child.gameObject);
+            return go;
+        }
 
         static readonly string[] sStates =
         {

@@ -14,6 +14,8 @@ namespace GamePlayer
             var fpv = main.gameObject.AddComponent<FPV_GyroAccelScript>();
             // The HUD camera looks at the world's origin from 8 units back, where its HUD plane lies.
             var hud = Camera("HUD Camera", null, 0, 0, -8);
+            hud.cullingMask = 1 << HudLayer;
+            main.cullingMask = ~hud.cullingMask;
             var hudRoot = Obj("HUD", hud.gameObject, 0, 0, 8);
             fpv.verticalArrow = Sprite("Vertical Arrow", hudRoot, 3, 0.5f, 0, "Arrow");
             fpv.horizontalArrow = Sprite("Horizontal Arrow", hudRoot, 0, -2.5f, 0, "Arrow");

@@ -19,15 +19,16 @@ namespace GamePlayer
             Engine.RegisterPrefab("Prefabs/BlasterFireUpgrade", BlasterFire("Blaster Fire Upgrade"));
             Engine.RegisterPrefab("Prefabs/BlasterHit", BlasterHit());
             Engine.RegisterPrefab("Prefabs/CaptureEffect", Effect("Capture Effect"));
-            Engine.RegisterPrefab("Prefabs/TutorialLevel1", TutorialLevel1());
-            Engine.RegisterPrefab("Prefabs/TutorialLevel15", TutorialLevel15());
-            Engine.RegisterPrefab("Prefabs/StartLevel", Announcement<StartLevel>("Start Level"));
-            Engine.RegisterPrefab("Prefabs/StartChallenge", Announcement<StartChallenge>("Start Challenge"));
+            // The overlays that the game places at the world's origin are drawn by the HUD camera.
+            Engine.RegisterPrefab("Prefabs/TutorialLevel1", Overlay(TutorialLevel1()));
+            Engine.RegisterPrefab("Prefabs/TutorialLevel15", Overlay(TutorialLevel15()));
+            Engine.RegisterPrefab("Prefabs/StartLevel", Overlay(Announcement<StartLevel>("Start Level")));
+            Engine.RegisterPrefab("Prefabs/StartChallenge", Overlay(Announcement<StartChallenge>("Start Challenge")));
             Engine.RegisterPrefab("Prefabs/LevelComplete", LevelComplete());
-            Engine.RegisterPrefab("Prefabs/GameOver", GameOver());
-            Engine.RegisterPrefab("Prefabs/AttackHelp", AttackHelp());
+            Engine.RegisterPrefab("Prefabs/GameOver", Overlay(GameOver()));
+            Engine.RegisterPrefab("Prefabs/AttackHelp", Overlay(AttackHelp()));
             foreach (var e in new[] { "UltralinkCapturedEffect", "TimeExtensionEffect", "AmmoEffect", "BatteryEffect", "SpecialEffect" })
-                Engine.RegisterPrefab("Prefabs/" + e, Effect(e));
+                Engine.RegisterPrefab("Prefabs/" + e, Overlay(Effect(e)));
             Engine.RegisterPrefab("Prefabs/CouponImage", CouponImage());
             Engine.RegisterPrefab("Prefabs/TurboBlasterShot", TurboBlasterShot());
         }
@@ -55,7 +56,7 @@ namespace GamePlayer
             u.forceField = Obj("Force Field", go);
             u.forceField.AddComponent<MeshRenderer>();
             u.damageParticlesContainer = Obj("Damage Particles", go);
-            u.damageParticlesContainer.AddComponent<ParticleSystem>();
+            u.damageParticlesContainer.AddComponent<ParticleSystem>().enableEmission = false;
             return go;
         }
 
@@ -110,10 +111,13 @@ namespace GamePlayer
             return go;
         }
 
+        /// <summary>A burst of particles that plays for two seconds.</summary>
         static GameObject Effect(string name)
         {
             var go = Obj(name);
-            go.AddComponent<ParticleSystem>();
+            var particles = go.AddComponent<ParticleSystem>();
+            particles.loop = false;
+            particles.duration = 2f;
             return go;
         }
 
@@ -150,6 +154,7 @@ namespace GamePlayer
             Anim(go);
             var l = go.AddComponent<LevelComplete>();
             l.textObject = Text("Text", go, 0, 1, 0, 0);
+            Overlay(go);
             l.sound = Clip("LevelComplete", 2f);
             l.fireworks = Effect("Fireworks");
             l.fireworks.transform.parent = go.transform;

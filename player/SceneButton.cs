@@ -17,12 +17,13 @@ namespace GamePlayer
         public string releaseMessage;
         bool mDown;
 
-        /// <summary>The camera that draws an object: its nearest camera above it, else the main camera.</summary>
+        /// <summary>The camera that draws an object: its nearest camera above it, else the main camera or another that draws its layer.</summary>
         public static Camera CameraOf(GameObject go)
         {
             for (var t = go.transform; t != null; t = t.parent)
                 if (t.GetComponent<Camera>()) return t.GetComponent<Camera>();
-            return Camera.main;
+            return new[] { Camera.main }.Concat(Engine.Objects.Select(g => g.GetComponent<Camera>()))
+                .FirstOrDefault(c => c && c.enabled && c.gameObject.activeInHierarchy && (c.cullingMask & (1 << go.layer)) != 0);
         }
 
         public GameObject Target

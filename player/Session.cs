@@ -87,15 +87,17 @@ namespace GamePlayer
                     frames = 2;
                     break;
                 case "look":
+                    // A drag DX to the right and DY down the screen: the game's mouse look turns the view left and up
+                    // with it; on a phone the device turns the same way, DX degrees about the vertical, DY about its side.
                     if (Application.isEditor)
                     {
                         Input.SetAxis("Mouse X", F(a[1]));
-                        Input.SetAxis("Mouse Y", F(a[2]));
+                        Input.SetAxis("Mouse Y", -F(a[2]));
                     }
                     else if (SystemInfo.supportsGyroscope)
-                        Input.gyro.attitude = Quaternion.Inverse(sGyroToView) * Quaternion.AngleAxis(F(a[1]), Vector3.up) * sGyroToView
-                            * Input.gyro.attitude * sFlipZ * Quaternion.AngleAxis(F(a[2]), Vector3.right) * Quaternion.Inverse(sFlipZ);
-                    else Input.SetTilt(Quaternion.AngleAxis(F(a[2]), Vector3.right) * Input.acceleration);
+                        Input.gyro.attitude = Quaternion.Inverse(sGyroToView) * Quaternion.AngleAxis(-F(a[1]), Vector3.up) * sGyroToView
+                            * Input.gyro.attitude * sFlipZ * Quaternion.AngleAxis(-F(a[2]), Vector3.right) * Quaternion.Inverse(sFlipZ);
+                    else Input.SetTilt(Quaternion.AngleAxis(-F(a[2]), Vector3.right) * Input.acceleration);
                     break;
                 case "aim":
                     var view = Camera.main.transform;
@@ -173,6 +175,17 @@ namespace GamePlayer
             else Input.AddTouch(point);
         }
 
+        /// <summary>Whether the object lies inside the viewport of the camera that draws it.</summary>
+        static bool InView(GameObject g)
+        {
+            var cam = SceneButton.CameraOf(g);
+            if (cam == null) return false;
+            var p = cam.WorldToScreenPoint(g.transform.position);
+            return p.z > 0 && p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height;
+        }
+
+        static string Tint(Color c) { return c.r == 1 && c.g == 1 && c.b == 1 && c.a == 1 ? "" : " colour " + c; }
+
         static GameObject Find(string name)
         {
             var go = Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy)
@@ -186,7 +199,10 @@ namespace GamePlayer
             return g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
         }
 
-        /// <summary>What the screen would show: visible objects with their sprites, texts, animations and sounds.</summary>
+        /// <summary>
+        /// What the screen would show: the objects inside the view of the camera that draws them, with their sprites,
+        /// texts, colours that are not white, textures and particles; animations, sounds and lights.
+        /// </summary>
         public string Screen()
         {
             var lines = new List<string> { "== " + Application.loadedLevelName + " at " + Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s" };
@@ -200,17 +216,24 @@ namespace GamePlayer
                 var sprite = g.GetComponent<tk2dBaseSprite>();
                 var text = g.GetComponent<tk2dTextMesh>();
                 var mesh = g.GetComponent<TextMesh>();
-                bool visible = r != null && r.enabled;
-                if (visible && sprite != null) parts.Add("sprite " + sprite.CurrentSpriteName + (sprite.color.a < 1 ? " alpha " + sprite.color.a.ToString("F2") : ""));
-                if (visible && text != null && text.Shown != "") parts.Add("text \"" + text.Shown + "\"");
-                if (mesh != null && !string.IsNullOrEmpty(mesh.text)) parts.Add("text \"" + mesh.text + "\"");
+                var particles = g.GetComponent<ParticleSystem>();
+                bool inView = InView(g);
+                bool visible = r != null && r.enabled && inView;
+                if (visible && sprite != null) parts.Add("sprite " + sprite.CurrentSpriteName + Tint(sprite.color));
+                if (visible && text != null && text.Shown != "") parts.Add("text \"" + text.Shown + "\"" + Tint(text.color));
+                if (inView && (r == null || r.enabled) && mesh != null && !string.IsNullOrEmpty(mesh.text)) parts.Add("text \"" + mesh.text + "\"" + Tint(mesh.color));
                 if (visible && r is LineRenderer) parts.Add("line of " + ((LineRenderer)r).positions.Length);
-                if (visible && sprite == null && text == null && !(r is LineRenderer)) parts.Add("mesh");
-                if (g.GetComponent<Target>() != null) parts.Insert(0, "at " + g.transform.position);
+                if (visible && sprite == null && text == null && mesh == null && !(r is LineRenderer))
+                {
+                    var tex = r.material.mainTexture;
+                    parts.Add("mesh" + (tex != null ? ", texture " + (string.IsNullOrEmpty(tex.name) ? "" : tex.name + " ") + tex.width + "x" + tex.height : "") + Tint(r.material.color));
+                }
+                if (inView && particles != null && particles.isPlaying) parts.Add("particles");
+                if (inView && g.GetComponent<Target>() != null) parts.Insert(0, "at " + g.transform.position);
                 var light = g.GetComponent<Light>();
                 if (light != null && light.enabled) parts.Add("light");
                 var anim = g.GetComponent<Animation>();
-                if (anim != null && anim.enabled) parts.AddRange(anim.Playing.Select(p => "playing " + p));
+                if (inView && anim != null && anim.enabled) parts.AddRange(anim.Playing.Select(p => "playing " + p));
                 var audio = g.GetComponent<AudioSource>();
                 if (audio != null && audio.isPlaying) parts.Add("sound " + (audio.lastOneShot != null && audio.lastOneShot != audio.clip ? audio.lastOneShot.name : audio.clip != null ? audio.clip.name : "?"));
                 var movie = g.GetComponent<MoviePlayer>();

@@ -87,7 +87,7 @@ public class JobTests
             Assert.True(Vector3.Angle(Vector3.forward, Camera.main.transform.forward) > 30);
             var tutorial = p.One<TutorialLevel1>();
             Assert.True(tutorial.tutorial1.transform.position.y > -1);
-            p.Do("look 0 10", "look 0 5", "wait 1.5");
+            p.Do("look 0 -10", "look 0 -5", "wait 1.5");
             Assert.InRange(Camera.main.transform.eulerAngles.x, 61, 90);
             Assert.True(tutorial.tutorial3.transform.position.y > -1);
             Assert.True(tutorial.tutorial1.transform.position.y < -4);
@@ -118,7 +118,7 @@ public class JobTests
             var crosshair = p.One<TargetingSystem>().crosshair.GetComponent<tk2dSprite>();
             Assert.Equal(new Color(1, 0.1f, 0, 1).ToString(), crosshair.color.ToString());
             Assert.Equal("TargetAcquired", p.One<TargetingSystem>().GetComponent<AudioSource>().lastOneShot.name);
-            p.Do("look 90 0", "look 0 40", "wait 0.1");
+            p.Do("look 90 0", "look 0 -40", "wait 0.1");
             Assert.Equal(new Color(0.47f, 0.75f, 0.26f, 1).ToString(), crosshair.color.ToString());
         }
     }
@@ -355,7 +355,7 @@ public class JobTests
             host.Stop();
             using (var p = new Play("--save", save).Do("wait 2.5", "press 1.1.5", "wait 1"))
             {
-                Assert.Equal("BackupCoupon", p.One<CouponController>().renderer.material.mainTexture.name);
+                Assert.Contains("Coupon Image(Clone): mesh, texture BackupCoupon 4x4", p.Screen);
                 Assert.Contains(p.Log, l => l.StartsWith("[Error] CouponController.DownloadRemoteTexture: Failed to download texture"));
             }
             Directory.Delete(save, true);

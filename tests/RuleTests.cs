@@ -295,7 +295,7 @@ public class RuleTests
             p.Do("aim Ultralink(Clone)", "wait 0.1");
             var angles = Camera.main.transform.eulerAngles;
             p.Do("look 30 0", "wait 0.1");
-            Assert.Equal(30, Mathf.DeltaAngle(angles.y, Camera.main.transform.eulerAngles.y), 1);
+            Assert.Equal(-30, Mathf.DeltaAngle(angles.y, Camera.main.transform.eulerAngles.y), 1);
             Assert.Equal(0, Mathf.DeltaAngle(angles.z, Camera.main.transform.eulerAngles.z), 1);
             p.Do("aim Ultralink(Clone)", "hold Fire1", "wait 3");
             Assert.Equal(1, Game.Session.UltralinksCaptured);
@@ -307,7 +307,7 @@ public class RuleTests
             p.Do("tilt 0 -0.8 -0.5", "wait 0.5");
             Assert.True(Vector3.Angle(before, Camera.main.transform.forward) > 10);
             float pitch = Camera.main.transform.eulerAngles.x;
-            p.Do("look 0 10", "wait 1");
+            p.Do("look 0 -10", "wait 1");
             Assert.True(Mathf.DeltaAngle(pitch, Camera.main.transform.eulerAngles.x) > 5);
         }
     }
@@ -332,6 +332,22 @@ public class RuleTests
             p.Do("tap \"Pause Button\"", "press 3.0.2", "wait 1");
             Assert.False(Game.Paused);
             Assert.Equal(1, Game.Level.ID);
+        }
+    }
+
+    [Fact]
+    public void TheScreenListsOnlyWhatIsInViewWithColoursAndParticles()
+    {
+        using (var p = Play.Level(1))
+        {
+            p.Do("wait 3.5", "look 0 -15", "wait 1.5");
+            Assert.Contains("Tutorial Level 1(Clone)/Look Up: text", p.Screen);
+            Assert.DoesNotContain("Find Ultralinks", p.Screen);
+            Assert.Contains("Crosshair: sprite Crosshair colour RGBA(0.47, 0.75, 0.26, 1.00)", p.Screen);
+            p.Do("aim Ultralink(Clone)", "wait 0.1");
+            Assert.Contains("Crosshair: sprite Crosshair colour RGBA(1.00, 0.10, 0.00, 1.00)", p.Screen);
+            p.Do("hold Fire1", "wait 2.4");
+            Assert.Contains("UltralinkCapturedEffect(Clone): particles", p.Screen);
         }
     }
 

@@ -62,9 +62,14 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool enableEmission { get; set; }
+        public bool enableEmission { get; set; } = true;
         /// <summary>How many particles were emitted so far.</summary>
         public int emitted;
+        /// <summary>It plays from its creation, for duration seconds unless it loops, while its emission is on.</summary>
+        public float duration = 5f;
+        public bool loop = true;
+        readonly float mStart = Time.time;
+        public bool isPlaying { get { return enableEmission && (loop || Time.time < mStart + duration); } }
         public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color) { emitted++; }
     }
 
@@ -74,7 +79,7 @@ namespace UnityEngine
     {
         public string text { get; set; }
         public int fontSize { get; set; }
-        public Color color { get; set; }
+        public Color color { get; set; } = Color.white;
     }
 
     public class Texture : Object
@@ -216,6 +221,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
+        /// <summary>The layers it draws.</summary>
+        public int cullingMask = -1;
         public static Camera main
         {
             get
