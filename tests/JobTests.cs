@@ -248,7 +248,7 @@ public class JobTests
             p.Do("wait 4.5");
             Assert.Equal("Message 18", p.Text("Communicator/Message"));
             p.Do("press 3.2.3", "wait 2");
-            p.Do("wait 2", "press 1.1.2", "wait 1", "send SubPages SwitchToBadges", "wait 1");
+            p.Do("wait 2", "press 1.1.2", "wait 1.5", "tap \"Badges Tab\"", "wait 1");
             Assert.Equal("Badge_LEVEL_BRONZE", p.Find("Badge LEVEL").GetComponent<tk2dSprite>().CurrentSpriteName);
             Assert.True(p.Find("Badge LEVEL").GetComponent<Renderer>().enabled);
         }
