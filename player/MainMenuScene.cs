@@ -132,8 +132,9 @@ namespace GamePlayer
         static void Arrow(string name, GameObject group, float x, GameObject levels, string message)
         {
             var root = Obj(name, group, x, 0);
-            root.AddComponent<ButtonControlerArrow>().buttonObject = Sprite("Arrow", root, 0, 0, 0, "Arrow", true);
-            Carry(root.transform.Find("Arrow").gameObject, null, levels, message);
+            var arrow = Sprite("Arrow", root, 0, 0, 0, "Arrow", true);
+            root.AddComponent<ButtonControlerArrow>().buttonObject = arrow;
+            Carry(arrow, null, levels, message);
         }
 
         static GameObject ContainmentZone(out GameObject cameraIcon, out GameObject transport)

@@ -11,7 +11,7 @@ namespace GamePlayer
     public class SceneButton : MonoBehaviour
     {
         public GameObject target;
-        public string message = "ButtonPress";
+        public string message;
         public string argument;
         /// <summary>Sent when the finger or mouse button that pressed it comes up.</summary>
         public string releaseMessage;
@@ -26,7 +26,7 @@ namespace GamePlayer
                 .FirstOrDefault(c => c && c.enabled && c.gameObject.activeInHierarchy && (c.cullingMask & (1 << go.layer)) != 0);
         }
 
-        public GameObject Target
+        GameObject Target
         {
             get
             {
