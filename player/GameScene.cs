@@ -97,10 +97,12 @@ namespace GamePlayer
             blaster.damagePrefab = Engine.Prefab("Prefabs/BlasterHit");
             blaster.energyBar = blasterBar;
 
-            var rightFire = Sprite("Right Fire Button", hudRoot, 5, -2, 0, "button_up", true);
-            var leftFire = Sprite("Left Fire Button", hudRoot, -5, -2, 0, "button_up", true);
-            var leftInactive = Sprite("Left Fire Button Inactive", hudRoot, -5, -2, 0, "button_down");
-            var pause = Sprite("Pause Button", hudRoot, 5, 3, 0, "button_up", true);
+            // Beside Score and Level, outside the HUD container that the countdown switches off, so that
+            // GameMenuMCP's ActivateButton reaches them as a new level begins.
+            var rightFire = Sprite("Right Fire Button", hud.gameObject, 5, -2, 8, "button_up", true);
+            var leftFire = Sprite("Left Fire Button", hud.gameObject, -5, -2, 8, "button_up", true);
+            var leftInactive = Sprite("Left Fire Button Inactive", hud.gameObject, -5, -2, 8, "button_down");
+            var pause = Sprite("Pause Button", hud.gameObject, 5, 3, 8, "button_up", true);
             foreach (var b in new[] { rightFire, leftFire, pause }) b.AddComponent<InactivateButtonOnPause>();
             Carry(rightFire, null, player, "BeginFireTractorBeam").releaseMessage = "EndFireTractorBeam";
             Carry(leftFire, null, player, "FireTurboBlaster");

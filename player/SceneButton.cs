@@ -4,9 +4,9 @@ using UnityEngine;
 namespace GamePlayer
 {
     /// <summary>
-    /// The scene's button (the 2D toolkit button that the game's files do not hold): a touch or click that
-    /// hits its enabled collider, with nothing closer, sends its message to its target. With no target, the
-    /// message goes to the scene's MenuMCP or GameMenuMCP.
+    /// The scene's button (the 2D toolkit button that the game's files do not hold): a touch or click on the
+    /// screen that hits its enabled collider, with nothing closer that its camera draws, sends its message to
+    /// its target. With no target, the message goes to the scene's MenuMCP or GameMenuMCP.
     /// </summary>
     public class SceneButton : MonoBehaviour
     {
@@ -50,9 +50,15 @@ namespace GamePlayer
 
         bool Hit()
         {
-            var ray = CameraOf(gameObject).ScreenPointToRay(Input.mousePosition);
-            RaycastHit hit;
-            return collider.enabled && collider.Raycast(ray, out hit, 1e8f) && !Physics.Raycast(ray, hit.distance - 0.01f);
+            // No finger reaches a point off the screen.
+            var point = Input.mousePosition;
+            if (point.x < 0 || point.y < 0 || point.x > Screen.width || point.y > Screen.height) return false;
+            var view = CameraOf(gameObject);
+            var ray = view.ScreenPointToRay(point);
+            RaycastHit hit, nearer;
+            // Only what the same camera draws can lie over the button: its camera draws over the world's.
+            return collider.enabled && collider.Raycast(ray, out hit, 1e8f) && !Engine.Objects.Any(g => g != gameObject && g.activeInHierarchy
+                && g.collider && g.collider.enabled && CameraOf(g) == view && g.collider.Raycast(ray, out nearer, hit.distance - 0.01f));
         }
     }
 }

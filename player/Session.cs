@@ -65,7 +65,7 @@ namespace GamePlayer
             {
                 case "press":
                     var button = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<SceneButton>())
-                        .FirstOrDefault(b => b && b.argument == a[1] && b.collider.enabled);
+                        .FirstOrDefault(b => b && b.argument == a[1] && b.collider.enabled && InView(b.gameObject, b.transform.position));
                     if (button == null)
                     {
                         Engine.Output("press " + a[1] + ": no button with that code is shown and switched on");
@@ -175,12 +175,12 @@ namespace GamePlayer
             else Input.AddTouch(point);
         }
 
-        /// <summary>Whether the object lies inside the viewport of the camera that draws it.</summary>
-        static bool InView(GameObject g)
+        /// <summary>Whether the point of the object lies inside the viewport of the camera that draws it.</summary>
+        static bool InView(GameObject g, Vector3 point)
         {
             var cam = SceneButton.CameraOf(g);
             if (cam == null) return false;
-            var p = cam.WorldToScreenPoint(g.transform.position);
+            var p = cam.WorldToScreenPoint(point);
             return p.z > 0 && p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height;
         }
 
@@ -217,7 +217,8 @@ namespace GamePlayer
                 var text = g.GetComponent<tk2dTextMesh>();
                 var mesh = g.GetComponent<TextMesh>();
                 var particles = g.GetComponent<ParticleSystem>();
-                bool inView = InView(g);
+                // A line is in view where one of its points is.
+                bool inView = InView(g, g.transform.position) || r is LineRenderer && ((LineRenderer)r).positions.Any(p => InView(g, p));
                 bool visible = r != null && r.enabled && inView;
                 if (visible && sprite != null) parts.Add("sprite " + sprite.CurrentSpriteName + Tint(sprite.color));
                 if (visible && text != null && text.Shown != "") parts.Add("text \"" + text.Shown + "\"" + Tint(text.color));

@@ -143,6 +143,9 @@ public class JobTests
             p.Do("wait 4", "press 3.2.1", "wait 4");
             Assert.Equal(2, Game.Level.ID);
             Assert.Equal("", p.Text("Game Info"));
+            // The fire button that the level's end switched off takes a tap again in the next level.
+            p.Do("wait 1", "aim Ultralink(Clone)", "tap \"Right Fire Button\"", "wait 2");
+            Assert.Equal(1, Game.Session.UltralinksCaptured);
         }
     }
 
@@ -210,6 +213,9 @@ public class JobTests
             p.Do("press 3.0.2", "wait 1");
             Assert.False(Game.Paused);
             Assert.False(p.Find("Pause Menu").activeSelf);
+            p.Do("press 3.0.1", "wait 1", "press 3.0.3", "wait 6", "press 3.0.1", "wait 1");
+            Assert.True(Game.Paused);
+            p.Do("press 3.0.2", "wait 1");
             var feed = (WebCamTexture)p.One<CameraFeed>().output.texture;
             p.Do("press 3.0.1", "wait 1", "press 3.0.4", "wait 0.7");
             Assert.False(feed.isPlaying);

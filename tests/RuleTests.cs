@@ -333,6 +333,17 @@ public class RuleTests
             Assert.False(Game.Paused);
             Assert.Equal(1, Game.Level.ID);
         }
+        // The close-up slides the thumbnails off the screen, where no finger reaches them.
+        using (var p = new Play().Do("wait 0.1"))
+        {
+            GameData.SetCaptureCountForUltralinkType(UltralinkType.Edge, 1);
+            GameData.SetCaptureCountForUltralinkType(UltralinkType.Chain, 1);
+            p.Do("wait 2", "press 1.1.2", "wait 1.5", "press 4.1.1.1", "wait 1", "press 4.1.1.3", "tap \"Ultralink 3\"", "press 4.0.1");
+            Assert.Equal(2, p.Log.Count(l => l.EndsWith("no button with that code is shown and switched on")));
+            Assert.False(p.Find("Object 3").activeSelf);
+            p.Do("press 4.1.2", "wait 1", "tap \"Ultralink 3\"", "wait 1");
+            Assert.True(p.Find("Object 3").activeSelf);
+        }
     }
 
     [Fact]
@@ -346,7 +357,9 @@ public class RuleTests
             Assert.Contains("Crosshair: sprite Crosshair colour RGBA(0.47, 0.75, 0.26, 1.00)", p.Screen);
             p.Do("aim Ultralink(Clone)", "wait 0.1");
             Assert.Contains("Crosshair: sprite Crosshair colour RGBA(1.00, 0.10, 0.00, 1.00)", p.Screen);
-            p.Do("hold Fire1", "wait 2.4");
+            p.Do("hold Fire1", "wait 0.5");
+            Assert.Contains("Lasso: line of 64", p.Screen);
+            p.Do("wait 1.9");
             Assert.Contains("UltralinkCapturedEffect(Clone): particles", p.Screen);
         }
     }
