@@ -290,15 +290,23 @@ public class RuleTests
         {
             p.Do("wait 3.5");
             var before = Camera.main.transform.forward;
-            p.Do("gyro 0 0.38 0 0.92", "wait 0.1");
+            p.Do("gyro 0 0.38 0 0.92");
+            float first = Vector3.Angle(before, Camera.main.transform.forward);
+            p.Do("wait 0.5");
             Assert.True(Vector3.Angle(before, Camera.main.transform.forward) > 20);
-            p.Do("aim Ultralink(Clone)", "wait 0.1");
+            // The view follows the gyroscope smoothly, half of the way in the first frame.
+            Assert.InRange(first / Vector3.Angle(before, Camera.main.transform.forward), 0.4f, 0.6f);
+            p.Do("aim Ultralink(Clone)", "wait 0.5");
             var angles = Camera.main.transform.eulerAngles;
-            p.Do("look 30 0", "wait 0.1");
+            p.Do("look 30 0", "wait 0.5");
             Assert.Equal(-30, Mathf.DeltaAngle(angles.y, Camera.main.transform.eulerAngles.y), 1);
             Assert.Equal(0, Mathf.DeltaAngle(angles.z, Camera.main.transform.eulerAngles.z), 1);
             p.Do("aim Ultralink(Clone)", "hold Fire1", "wait 3");
             Assert.Equal(1, Game.Session.UltralinksCaptured);
+            // A forward direction 30 degrees below the horizon is the default offset of a phone held tilted down.
+            var sensors = Camera.main.GetComponent<FPV_GyroAccelScript>();
+            sensors.SetForwardLookingDirection(Quaternion.AngleAxis(30, Vector3.right) * Vector3.forward);
+            Assert.Equal(-30, sensors.pitchOffset, 1);
         }
         using (var p = Play.Level(1, "--platform", "Android", "--accelerometer"))
         {

@@ -49,8 +49,7 @@ public class FPV_GyroAccelScript : MonoBehaviour
             Quaternion deviceQRotation;
 
             deviceQRotation = ReadGyroscopeRotation();
-            float angle = Quaternion.Angle(transform.rotation, deviceQRotation);
-            transform.rotation = Quaternion.Slerp(transform.rotation, deviceQRotation, angle);
+            transform.rotation = Quaternion.Slerp(transform.rotation, deviceQRotation, gyroSmoothFactor);
         }
         if (!Application.isEditor && !SystemInfo.supportsGyroscope)
         {
@@ -196,8 +195,8 @@ public class FPV_GyroAccelScript : MonoBehaviour
         _newrot.eulerAngles = v;
         transform.rotation = _newrot;
 
-        float _inputSensitivity = -4.0f;
-        float _mouseUpDown = 4.0f;
+        float _inputSensitivity = -4.0f * mouseSensitivity;
+        float _mouseUpDown = (invertMouseAxis ? -4.0f : 4.0f) * mouseSensitivity;
         float _userInputHorizontal, _userInputUpDown;
 
         _userInputHorizontal = _inputSensitivity * Input.GetAxis("Mouse X");
@@ -251,7 +250,7 @@ public class FPV_GyroAccelScript : MonoBehaviour
 
             yawOffset = relativeAngleAroundAxis(dir, Vector3.forward, Vector3.up);
             // Pitch is measured from the horizon: a level dir gives 0, and straight up gives 90.
-            pitchOffset = Vector3.Angle(dir, Vector3.up) - 90f;
+            pitchOffset = 90f - Vector3.Angle(dir, Vector3.up);
         }
     }
 }
