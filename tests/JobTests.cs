@@ -175,6 +175,10 @@ public class JobTests
             Assert.False(hidden.mesh.GetComponent<Renderer>().enabled);
             p.Do("aim \"PowerUp TractorBeamEnergy(Clone)\"", "wait 0.1");
             Assert.True(hidden.mesh.GetComponent<Renderer>().enabled);
+            // A visible power-up stays shown when the view leaves it.
+            var shown = p.All<PowerUp>().Single(u => u.type == PowerUpType.TimeExtension);
+            p.Do("aim \"PowerUp TimeExtension(Clone)\"", "wait 0.1", "aim \"PowerUp TractorBeamEnergy(Clone)\"", "wait 0.1");
+            Assert.True(shown.mesh.GetComponent<Renderer>().enabled);
             p.Do("aim \"PowerUp TimeExtension(Clone)\"", "hold Fire1", "wait 2");
             Assert.True(Game.TimeElapsed < 12);
             Assert.Equal("+15 seconds", p.Text("Game Info"));
@@ -271,10 +275,17 @@ public class JobTests
             Assert.True(p.Find("Ultralink 3").transform.Find("Active").gameObject.activeSelf);
             Assert.Equal("3", p.Text("Ultralink 3/Count"));
             Assert.True(p.Find("Ultralink 4").transform.Find("Gray").gameObject.activeSelf);
+            // The thumbnails slide away and back by their own clips, whatever the panel's clips are.
+            var zone = p.Find("Containment Zone");
+            zone.GetComponent<MenuControllerContainmentZone>().hideAnimation = "";
             p.Do("press 4.1.1.3", "wait 1");
+            Assert.Equal(20, zone.transform.position.y);
             Assert.Equal("Captured: 3", p.Text("CloseUp Ultralinks/Counter"));
             Assert.Equal("Red ^cf80f Chain", p.Text("CloseUp Ultralinks/Headline"));
             Assert.True(p.Find("Object 3").activeSelf);
+            zone.GetComponent<MenuControllerContainmentZone>().showAnimation = "";
+            p.Do("press 4.1.2", "wait 1");
+            Assert.Equal(0, zone.transform.position.y);
         }
     }
 
@@ -309,9 +320,16 @@ public class JobTests
             Assert.False(p.Find("Question Button 1").transform.Find("Locked").GetComponent<Renderer>().enabled);
             Assert.True(p.Find("Question Button 4").transform.Find("Locked").GetComponent<Renderer>().enabled);
             Assert.False(p.Find("Question Button 4").transform.Find("Button").GetComponent<Collider>().enabled);
-            p.Do("press 5.0.2.1", "wait 1");
+            // A panel with a show clip and no hide clip still plays its show clip.
+            p.One<MenuControllerQuestion>().hideAnimation = "";
+            p.One<MenuControllerCorrect>().hideAnimation = "";
+            p.Do("press 5.0.2.1", "wait 0.45");
+            Assert.Contains("ShowMenu", p.One<MenuControllerQuestion>().animation.Playing);
+            p.Do("wait 0.55");
             Assert.True(p.Find("Question 1").activeSelf);
-            p.Do("press 5.0.3.1.A", "wait 1");
+            p.Do("press 5.0.3.1.A", "wait 0.45");
+            Assert.Contains("ShowMenu", p.One<MenuControllerCorrect>().animation.Playing);
+            p.Do("wait 0.55");
             Assert.True(GameData.GetStatusForQuestion(0));
             Assert.True(p.Find("Correct 1").activeSelf);
             p.Do("press 5.0.5", "wait 1.5", "press 5.0.2.2", "wait 1", "press 5.0.3.2.B", "wait 1");
@@ -362,6 +380,9 @@ public class JobTests
             using (var p = new Play("--save", save).Do("wait 2.5", "press 1.1.5", "wait 1"))
             {
                 Assert.Contains("Coupon Image(Clone): mesh, texture BackupCoupon 4x4", p.Screen);
+                // The PlayerPrefs-cached coupon stays shown and cached when its download fails.
+                Assert.Contains("Coupon/Cached Coupon: mesh, texture 32x16", p.Screen);
+                Assert.Equal(32, PlayerPrefs.GetInt("coupon_w"));
                 Assert.Contains(p.Log, l => l.StartsWith("[Error] CouponController.DownloadRemoteTexture: Failed to download texture"));
             }
             Directory.Delete(save, true);
@@ -462,6 +483,12 @@ public class JobTests
             arc.Percent = 1;
             p.Do("wait 0.05");
             Assert.True(arc.foreground.positions[31].x > 2);
+        }
+        // On a phone nothing shows the console, and its buffer keeps only the last frame's lines.
+        using (var p = Play.Level(1, "--platform", "Android"))
+        {
+            p.Do("wait 4");
+            Assert.True(DebugConsole.Buffer.Split('\n').Length < 20);
         }
     }
 

@@ -20,9 +20,10 @@ public class DebugConsole : MonoBehaviour
         if (Application.isEditor)
         {
             mTextMesh.text = Buffer;
-            // Clearing after each display means only lines written since the last frame are shown.
-            Buffer = string.Empty;
         }
+        // Clearing each frame means only lines written since the last frame are shown, and the
+        // buffer does not grow where nothing shows it.
+        Buffer = string.Empty;
     }
 
     public static void Write(string line)

@@ -7,12 +7,14 @@ using System.Collections;
 /// </summary>
 public class DownloadCoupon : MonoBehaviour
 {
+	private Texture2D mCachedTexture;
+
 	void Start()
 	{
 		string oldSource = PlayerPrefs.GetString("coupon", string.Empty);
 		// A cached copy is shown first so something appears before the download finishes.
 		if(oldSource != string.Empty)
-			renderer.material.mainTexture = RetriveTexture("coupon");
+			renderer.material.mainTexture = mCachedTexture = RetriveTexture("coupon");
 		StartCoroutine(StartDownload());
 	}
 
@@ -23,22 +25,22 @@ public class DownloadCoupon : MonoBehaviour
 
 	private IEnumerator StartDownload()
 	{
-		// This replaces any cached texture at once, so the cached image is visible only until the
-		// coroutine's first step.
-		renderer.material.mainTexture = new Texture2D (1024, 1024, TextureFormat.RGB24, false);
 		string couponUrl = Language.Get("4.3.3");
 		WWW www = new WWW (couponUrl);
 		yield return www;
 		
-		if(www.texture != null)
+		if(string.IsNullOrEmpty(www.error))
 		{
+			// The cached image stays until a download has succeeded; the texture it replaces is freed.
+			Destroy(mCachedTexture);
+			renderer.material.mainTexture = new Texture2D (1024, 1024, TextureFormat.RGB24, false);
 			www.LoadImageIntoTexture( renderer.material.mainTexture as Texture2D);
-			Texture2D tex = www.texture;
+			Texture2D tex = renderer.material.mainTexture as Texture2D;
 
 			byte[] byteArray = tex.EncodeToPNG ();
 			string base64String = System.Convert.ToBase64String (byteArray);
 			
-			// The cache is only overwritten when the download yielded a texture.
+			// The cache is only overwritten when the download succeeded.
 			PlayerPrefs.SetString("coupon", base64String);
 			PlayerPrefs.SetInt("coupon_w", tex.width);
 			PlayerPrefs.SetInt("coupon_h", tex.height);	

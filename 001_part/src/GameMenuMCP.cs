@@ -237,15 +237,15 @@ public class GameMenuMCP : MonoBehaviour
 		case UltralinkType.Pivot: messageToPrint += " ^cf00f"; break;
 		case UltralinkType.Brace: messageToPrint += " ^cf00f"; break;
 		case UltralinkType.Energy: messageToPrint += " ^cf80f"; break;
-		case UltralinkType.Accelerator: messageToPrint += " ^cdoff"; break;
+		case UltralinkType.Accelerator: messageToPrint += " ^cd0ff"; break;
 		case UltralinkType.Thruster: messageToPrint += " ^cfe0f"; break;
-		case UltralinkType.Seeker: messageToPrint += " ^cdoff"; break;
+		case UltralinkType.Seeker: messageToPrint += " ^cd0ff"; break;
 		case UltralinkType.Disruptor: messageToPrint += " ^cfe0f"; break;		
 		case UltralinkType.Boost: messageToPrint += " ^cf00f"; break;
 		case UltralinkType.Repulsor: messageToPrint += " ^c0dff"; break;
-		case UltralinkType.IBeam: messageToPrint += " ^cdoff"; break;
+		case UltralinkType.IBeam: messageToPrint += " ^cd0ff"; break;
 		case UltralinkType.IAxis: messageToPrint += " ^cf00f"; break;
-		case UltralinkType.IBolt: messageToPrint += " ^cdoff"; break;
+		case UltralinkType.IBolt: messageToPrint += " ^cd0ff"; break;
 		case UltralinkType.IField: messageToPrint += " ^c0dff"; break;
 		}
 

@@ -16,8 +16,7 @@ public class Helpers
 	    	var request = (HttpWebRequest)WebRequest.Create("http://nist.time.gov/timezone.cgi?UTC/s/0");
 	
 	    	// This call blocks the calling thread until a response arrives.
-	    	var response = (HttpWebResponse)request.GetResponse();
-	    	
+	    	using (var response = (HttpWebResponse)request.GetResponse())
 	        if (response.StatusCode == HttpStatusCode.OK)
 	        {
 				var ntpTime = System.DateTime.MinValue;
@@ -48,8 +47,7 @@ public class Helpers
 	    	request.Method = "HEAD";
 	    	
 	    	
-	    	var response = (HttpWebResponse)request.GetResponse();
-	    	
+	    	using (var response = (HttpWebResponse)request.GetResponse())
 	        if (response.StatusCode == HttpStatusCode.OK)
 	        {
 				var ntpTime = System.DateTime.MinValue;

@@ -30,7 +30,7 @@ public class MenuController : MonoBehaviour
 	
 	void ShowThumbnails ()
 	{
-		if(showAnimation != string.Empty)
+		if(showThumbnails != string.Empty)
 			animation.Play(showThumbnails);
 	}
 
@@ -53,7 +53,7 @@ public class MenuController : MonoBehaviour
 	
 	void HideThumbnails ()
 	{
-		if(hideAnimation != string.Empty)
+		if(hideThumbnails != string.Empty)
 			animation.Play(hideThumbnails);
 	}
 }

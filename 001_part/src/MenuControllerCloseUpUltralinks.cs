@@ -60,7 +60,7 @@ public class MenuControllerCloseUpUltralinks : MonoBehaviour {
 			case 9:
 			case 13:
 			case 15:
-				textToPrint += " ^cdoff ";
+				textToPrint += " ^cd0ff ";
 				break;
 			case 12:
 			case 16:

@@ -48,7 +48,7 @@ public class MenuControllerContainmentZone : MonoBehaviour {
 		}
 		
 		// Animation
-		if(showAnimation != string.Empty) {
+		if(showThumbnails != string.Empty) {
 			animation.Play(showThumbnails);
 		}
 	}
@@ -65,8 +65,7 @@ public class MenuControllerContainmentZone : MonoBehaviour {
 	}
 	
 	void HideThumbnails() {
-		// The guard checks hideAnimation while the clip played is hideThumbnails.
-		if(hideAnimation != string.Empty) {
+		if(hideThumbnails != string.Empty) {
 			animation.Play(hideThumbnails);
 		}
 	}

@@ -34,8 +34,7 @@ public class MenuControllerCorrect : MonoBehaviour {
 			questions[showThisQuestion-1].BroadcastMessage("ShowButton", SendMessageOptions.DontRequireReceiver);
 		}
 		
-		// The guard tests hideAnimation but plays showAnimation.
-		if(hideAnimation != string.Empty) {
+		if(showAnimation != string.Empty) {
 			animation.Play(showAnimation);
 		}
 	}

@@ -32,7 +32,7 @@ public class MenuControllerQuestion : MonoBehaviour {
 		}
 		
 		// Animation
-		if(hideAnimation != string.Empty) {
+		if(showAnimation != string.Empty) {
 			animation.Play(showAnimation);
 		}
 		

@@ -18,7 +18,8 @@ public class PowerUp : Target {
 		Dispatch.Observe(Message.TARGET_ACQUIRED, onTargetingSystemTargetAcquired);
 		Dispatch.Observe(Message.TARGET_LOST, onTargetingSystemTargetLost);
 		
-		mIsVisible = false;
+		// Keeps the visibility that InitializeWithDefinition gave the mesh before this first frame.
+		mIsVisible = mesh.renderer.enabled;
 		mIsCurrentTarget = false;
 	}
 	

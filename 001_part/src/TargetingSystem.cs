@@ -305,11 +305,11 @@ public class TargetingSystem : MonoBehaviour
 			
 			crosshair.transform.position = Vector3.MoveTowards(crosshair.transform.position, objCenter, Game.DeltaTime * 5.0f);
 			
-			objCenter.z = 2.1f;
+			objCenter = new Vector3(objCenter.x * 0.25f, objCenter.y * 0.25f, 2.1f);
 			
 			// Rings sit at z 2.1 and use a quarter of the crosshair's offset, so they trail less
 			// far from centre.
-			targetingCircleX.transform.position = Vector3.MoveTowards(targetingCircleX.transform.position, objCenter * 0.25f, Game.DeltaTime * 5.0f);
+			targetingCircleX.transform.position = Vector3.MoveTowards(targetingCircleX.transform.position, objCenter, Game.DeltaTime * 5.0f);
 			targetingCircleY.transform.position = targetingCircleX.transform.position;
 			targetingCircleZ.transform.position = targetingCircleX.transform.position;
 		}

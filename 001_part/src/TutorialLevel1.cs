@@ -132,7 +132,7 @@ public class TutorialLevel1 : MonoBehaviour
                 onStoppedLookingDown();
             }
 
-            if(tutorial1 && tutorial2)
+            if(tutorial1 && tutorial2 && tutorial3)
             {
                 // Each frame lerps from the current position by counter, so the move eases out. At
                 // counter 0.5 it covers half the remaining gap, and from counter 1 it sits on the

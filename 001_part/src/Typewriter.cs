@@ -27,7 +27,7 @@ public class Typewriter : MonoBehaviour
         {
             textMesh.text = textToPrint.Substring(0, i);
             textMesh.Commit();
-            yield return new WaitForSeconds(typePause * Time.deltaTime);
+            yield return new WaitForSeconds(typePause);
         }
     }
 }

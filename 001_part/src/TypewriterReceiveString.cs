@@ -28,7 +28,7 @@ public class TypewriterReceiveString : MonoBehaviour {
 			for (int i = 0 ; i < textLength ; i++) {
 				textMesh.text = textToPrint.Substring(0, i);
 				textMesh.Commit();
-				yield return new WaitForSeconds(typePause * Time.deltaTime);
+				yield return new WaitForSeconds(typePause);
 			}
 		}
 	}

@@ -105,9 +105,7 @@ public class Ultralink : Target {
                 this.transform.position = Camera.main.transform.up * 32.0f;
                 break;
             case UltralinkSpawnLocation.BELOW:
-                // Converts world down into the camera's local frame, which differs from -camera.up
-                // when the camera is tilted.
-                this.transform.position = Camera.main.transform.InverseTransformDirection(Vector3.down) * 32.0f;
+                this.transform.position = -Camera.main.transform.up * 32.0f;
                 break;
             default:
             case UltralinkSpawnLocation.ANYWHERE:

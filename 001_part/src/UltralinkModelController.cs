@@ -57,9 +57,8 @@ public class UltralinkModelController : MonoBehaviour
     {
 		get
         {
-			// A new Bounds is a zero-size box at the origin, so the result always contains the
-			// origin as well as the meshes.
-			Bounds bounds = new Bounds();
+			// Starts from the first mesh's box, so the result holds the meshes alone.
+			Bounds bounds = meshes.Length > 0 ? meshes[0].renderer.bounds : new Bounds();
 		
 			foreach(GameObject model in meshes)
 			{

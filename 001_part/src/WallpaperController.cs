@@ -41,7 +41,7 @@ public class WallpaperController : MonoBehaviour
         this.mThumbnails = null;
     }
 
-    void FixedUpdate()
+    void Update()
     {
         int index = -1;
         RaycastHit hit;
@@ -97,17 +97,16 @@ public class WallpaperController : MonoBehaviour
 
         Debug.Log("> Loading wallaper...");
 
-        // load the actual image texture :
-        var path = Application.dataPath + "/Resources/Wallpapers/" + (index < 10 ? "0" + index : index.ToString()) + ".png";
-        var loader = new WWW("file://" + path);
-        yield return loader;
+        // load the actual image texture from the packed resources:
+        var wallpaper = (Texture2D) Resources.Load(this.GetWallpaperResourcePathForIndex(index), typeof(Texture2D));
 
         var outpath = Application.persistentDataPath + "/Wallpaper_" + (index < 10 ? "0" + index : index.ToString()) + ".png";
         Debug.Log("> Loaded, writing out to persistent path " + outpath);
         
         // The image is written to a file first because SaveExisting is given the path of that
         // file.
-        File.WriteAllBytes(outpath, loader.texture.EncodeToPNG());
+        File.WriteAllBytes(outpath, wallpaper.EncodeToPNG());
+        Resources.UnloadAsset(wallpaper);
 
         Debug.Log("> Wallpaper written out to file, saving to phone library...");
 

@@ -68,12 +68,13 @@ namespace UnityEngine
             isDone = true;
         }
 
+        /// <summary>A new texture each read; as in Unity, a small 8x8 stand-in image when the data is no image.</summary>
         public Texture2D texture
         {
             get
             {
                 var t = new Texture2D(2, 2);
-                return bytes != null && t.LoadImage(bytes) ? t : null;
+                return bytes != null && t.LoadImage(bytes) ? t : new Texture2D(8, 8);
             }
         }
         public void LoadImageIntoTexture(Texture2D tex) { if (bytes != null) tex.LoadImage(bytes); }
